@@ -41,10 +41,10 @@ public class DragClickController : MonoBehaviour
         {
             Red = GlobalVariables.GetColourMaterial(false,
                 red: true,
-                green: false);
+                green: false, blue: false);
             Green = GlobalVariables.GetColourMaterial(false,
                 red: false,
-                green: true);
+                green: true, blue: false);
         }
         if (selected)
         {

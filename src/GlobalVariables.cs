@@ -142,7 +142,8 @@ public class GlobalVariables
         GREEN = 4,
         HUB = 5,
         BOSS = 6,
-        NONE = 7
+        NONE = 7,
+        END = 8
     }
 
     public enum COLOUR
