@@ -189,8 +189,9 @@ namespace UnityEngine
             }
             set
             {
+                // Reading it back afterwards hands out the renderer's own copy, as in Unity.
                 sharedMaterial = value;
-                ownsMaterial = true;
+                ownsMaterial = false;
             }
         }
 
