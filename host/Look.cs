@@ -53,17 +53,32 @@ public static class Look
         return sb.ToString();
     }
 
+    /// <summary>
+    /// The ring: every block by side and ring, the colour number of a moving block, '#' for a
+    /// landed one.
+    /// </summary>
     private static string Ring()
     {
+        int sides = HJEMGlobalVariables.NUM_SIDES, rings = HJEMGlobalVariables.NUM_RINGS;
+        char[,] cells = new char[sides, rings];
+        foreach (BlockController block in UnityEngine.Object.FindObjectsOfType<BlockController>())
+        {
+            float step = 360f / sides;
+            int side = ((UnityEngine.Mathf.RoundToInt((block.getCurAngle() * UnityEngine.Mathf.Rad2Deg + 180f / sides) / step) % sides) + sides) % sides;
+            int ring = UnityEngine.Mathf.RoundToInt((block.getCurDist() - HJEMGlobalVariables.CENTRE_SIZE) / HJEMGlobalVariables.SEGMENT_WIDTH);
+            if (ring >= 0 && ring < rings)
+            {
+                cells[side, ring] = HJEMGlobalVariables.BLOCK_ARRAY[side, ring] == block ? '#' : (char)('0' + block.getColourNum());
+            }
+        }
         StringBuilder sb = new StringBuilder();
-        sb.AppendLine("HJEM ring (side by ring, colour of each block), score " + HJEMGlobalVariables.SCORE);
-        for (int ring = HJEMGlobalVariables.NUM_RINGS - 1; ring >= 0; ring--)
+        sb.AppendLine("HJEM ring: side by ring, a digit per moving block (its colour), # landed; score " + HJEMGlobalVariables.SCORE);
+        for (int ring = rings - 1; ring >= 0; ring--)
         {
             sb.Append(ring.ToString().PadLeft(3) + " ");
-            for (int side = 0; side < HJEMGlobalVariables.NUM_SIDES; side++)
+            for (int side = 0; side < sides; side++)
             {
-                BlockController block = HJEMGlobalVariables.BLOCK_ARRAY[side, ring];
-                sb.Append(block == null ? " ." : " #");
+                sb.Append(' ').Append(cells[side, ring] == '\0' ? '.' : cells[side, ring]);
             }
             sb.AppendLine();
         }

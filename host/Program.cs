@@ -29,8 +29,8 @@ public static class Program
 
     /// <summary>
     /// One typed line: press NAME, release NAME, axis NAME VALUE, mouse X Y (screen pixels),
-    /// tile X Y (the mouse onto a world tile), wait SECONDS, look, quit. Blank lines and # comments
-    /// are skipped.
+    /// tile X Y (the mouse onto a world tile), cell X Y (onto a cell of the page in view), wait
+    /// SECONDS, look, quit. Blank lines and # comments are skipped.
     /// </summary>
     public static bool Command(string line)
     {
@@ -58,6 +58,11 @@ public static class Program
                 case "tile":
                     Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(Number(words[1]), -Number(words[2]), 0));
                     break;
+                case "cell":
+                    // A cell of the 15 x 15 page the camera looks at (slot menu, pause, settings).
+                    Vector3 centre = Camera.main.transform.position;
+                    Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(centre.x + Number(words[1]) - 7, centre.y + 7 - Number(words[2]), 0));
+                    break;
                 case "wait":
                     Engine.Run(Number(words[1]));
                     break;
@@ -67,7 +72,7 @@ public static class Program
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("? words: press, release, axis, mouse, tile, wait, look, quit");
+                    Console.Out.WriteLine("? words: press, release, axis, mouse, tile, cell, wait, look, quit");
                     break;
             }
         }
