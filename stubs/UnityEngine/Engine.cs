@@ -681,7 +681,21 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string persistentDataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+        private static string dataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+
+        /// <summary>The save folder; it exists whenever it is asked for, as the player makes it.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                System.IO.Directory.CreateDirectory(dataPath);
+                return dataPath;
+            }
+            set
+            {
+                dataPath = value;
+            }
+        }
         public static bool runInBackground;
         public static readonly List<string> OpenedURLs = new List<string>();
 

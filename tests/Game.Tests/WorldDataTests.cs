@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class WorldDataTests
+{
+    [Fact]
+    public void NewSlotHoldsThePiecesTheCodeFixes()
+    {
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        int[] level = GlobalVariables.CreateBlankLevelState(0).LevelState;
+        int width = GlobalVariables.tileWidth;
+        int At(int x, int y) => level[y * width + x];
+
+        foreach (GlobalVariables.Location node in GlobalVariables.powerNodeLocations)
+        {
+            Assert.Equal(7, At(node.x, node.y));
+        }
+        for (int i = 0; i < GlobalVariables.HJEMLocations.Length; i++)
+        {
+            Assert.Equal(185 + i, At(GlobalVariables.HJEMLocations[i].x, GlobalVariables.HJEMLocations[i].y));
+        }
+        // A glyph lock in each combination column, over the glitch that the combination clears.
+        foreach (int x in new[] { 228, 230, 232, 234 })
+        {
+            int locks = 0;
+            for (int y = 0; y < 15; y++)
+            {
+                locks += At(x, y) == 200 ? 1 : 0;
+            }
+            Assert.Equal(1, locks);
+            Assert.Equal(6, At(x, 2));
+        }
+        // The tutorial mirrors can be clicked (last digit 5-8).
+        Assert.InRange(At(51, 231) % 10, 5, 8);
+        Assert.InRange(At(51, 227) % 10, 5, 8);
+
+        Dictionary<int, int> teleports = new Dictionary<int, int>();
+        foreach (int tile in level)
+        {
+            if (tile > 200 && tile < 301)
+            {
+                teleports[tile] = teleports.GetValueOrDefault(tile) + 1;
+            }
+        }
+        Assert.NotEmpty(teleports);
+        Assert.All(teleports, pair => Assert.Equal(2, pair.Value));
+    }
+
+    [Fact]
+    public void SettingsPagesFindEveryMandatoryItem()
+    {
+        Play.Start();
+        SettingsController settings = Object.FindObjectOfType<GameController>().settingsController;
+
+        // Each of these reaches the items the maps must hold: the toggles, sliders, flag and
+        // surround slots of both pages.
+        settings.SetBinaryOptions();
+        settings.SetAllColours();
+        settings.SetFlagIcon();
+        for (int level = 0; level < 3; level++)
+        {
+            settings.SetSurroundTo(level);
+        }
+        settings.ShowSettings2Screen();
+
+        Assert.Empty(Engine.Exceptions);
+    }
+}
