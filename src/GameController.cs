@@ -82,7 +82,7 @@ public class GameController : MonoBehaviour
 
     //================ HANDS
     private int cursorX, cursorY;
-    private Vector3 lastMousePosition;
+    private int lastMouseX = -1, lastMouseY = -1;
     private InteractableController hovered, pressed, carried;
     private int carryFromX, carryFromY;
     private bool undoHeld;
@@ -534,7 +534,11 @@ public class GameController : MonoBehaviour
         {
             // Receivers pass the pulse on while they are full.
             bool canFire = er.Type == EmitterReceiver.EmitterType.EMIT_ONLY || er.CurrentPower == er.MaxPower;
-            if (canFire && GlobalVariables.IsOnScreen(er.X, er.Y) && (er.PulseType & Pulse.COLOUR_PLUS_VOID) != 0)
+            // An emitter whose tile was cleared (burnt or shot away) is gone; the letter's one
+            // stays.
+            int tile = GlobalVariables.GetTileAt(er.X, er.Y);
+            bool present = (tile > 10 && tile < 90) || tile == 184;
+            if (canFire && present && GlobalVariables.IsOnScreen(er.X, er.Y) && (er.PulseType & Pulse.COLOUR_PLUS_VOID) != 0)
             {
                 SendPulse(er.X, er.Y, er.GetDirection(), (byte)(er.PulseType & Pulse.COLOUR_PLUS_VOID));
             }
@@ -844,12 +848,14 @@ public class GameController : MonoBehaviour
 
     void UpdateCursor()
     {
+        // The mouse takes the cursor whenever the tile under it changes, as it moves or the camera
+        // does; otherwise the keys keep their choice.
         Vector3 mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        if (Input.mousePosition != lastMousePosition)
+        int mouseX = Mathf.RoundToInt(mouse.x), mouseY = -Mathf.RoundToInt(mouse.y);
+        if (mouseX != lastMouseX || mouseY != lastMouseY)
         {
-            lastMousePosition = Input.mousePosition;
-            cursorX = Mathf.RoundToInt(mouse.x);
-            cursorY = -Mathf.RoundToInt(mouse.y);
+            lastMouseX = cursorX = mouseX;
+            lastMouseY = cursorY = mouseY;
         }
 
         // Keys and pad step to the next or previous clickable piece, once per delay while held.

@@ -44,6 +44,20 @@ public static class Play
         Lines("wait 8");
     }
 
+    /// <summary>
+    /// Continues slot 0 as saved on a screen at a game phase, from the slot menu.
+    /// </summary>
+    public static void Continue(int screenX, int screenY, int gamePhase)
+    {
+        Start();
+        LevelStateHolder slot = GlobalVariables.GetLevelState(0);
+        slot.CurrentlyUsed = true;
+        slot.CurrScreenX = screenX;
+        slot.CurrScreenY = screenY;
+        slot.CurrentGamePhase = gamePhase;
+        ChooseSlot(0);
+    }
+
     public static void ClickTile(int x, int y)
     {
         Lines("tile " + x + " " + y);

@@ -1,0 +1,67 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Scene 0 played as a player plays it in the host.
+/// </summary>
+public class MainGameTests
+{
+    static InteractableController PieceAt(int x, int y)
+    {
+        return GlobalVariables.GetInteractableControllerAt(x, y);
+    }
+
+    [Fact]
+    public void NewGameTravelsAndTheSlotContinuesOnTheNewScreen()
+    {
+        string save = Directory.CreateTempSubdirectory().FullName;
+        Play.Start(save);
+        Play.ChooseSlot(0);
+
+        Assert.Equal((3, 16), (GlobalVariables.currentScreenX, GlobalVariables.currentScreenY));
+        Assert.True(PieceAt(51, 231).gameObject.activeSelf);
+        Assert.False(PieceAt(122, 217).gameObject.activeSelf);
+
+        // The tutorial: two mirrors turn the letters' red line onto the exit receiver.
+        Play.ClickTile(51, 231);
+        Play.ClickTile(51, 227);
+        Play.Lines("wait 12");
+        Play.ClickTile(56, 227);
+        Play.Lines("wait 2");
+        Assert.Equal((4, 16), (GlobalVariables.currentScreenX, GlobalVariables.currentScreenY));
+        Engine.Quit();
+
+        Play.Start(save);
+        Play.ChooseSlot(0);
+        Assert.Equal((4, 16), (GlobalVariables.currentScreenX, GlobalVariables.currentScreenY));
+        Assert.True(GlobalVariables.GetVisitedAt(3, 16));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void BeatsCarryPulsesOnlyAlongTheMirrorsToChargeTheReceiver()
+    {
+        Play.Start();
+        Play.ChooseSlot(0);
+        EmitterReceiver receiver = GlobalVariables.GetEmitter(56, 227);
+
+        // As built, the mirror at (51,231) sends the letter's red line down onto the hint tile.
+        Play.Lines("wait 12");
+        Assert.NotEqual(0, GlobalVariables.GetPulseAt(47, 233) & Pulse.RED);
+        Assert.NotEmpty(Object.FindObjectsOfType<PulseController>());
+        Assert.Equal(0, receiver.CurrentPower);
+
+        Play.ClickTile(51, 231);
+        Play.ClickTile(51, 227);
+        Play.Lines("wait 12");
+        Assert.True(receiver.Unlocked);
+        Assert.True(PieceAt(56, 227).Click);
+
+        // Turned away again, the receiver drains within seven beats but stays unlocked.
+        Play.ClickTile(51, 227);
+        Play.Lines("wait 6");
+        Assert.Equal(0, receiver.CurrentPower);
+        Assert.True(receiver.Unlocked);
+    }
+}
