@@ -559,8 +559,9 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// A pulse enters the next tile in its direction: it passes, turns, splits, jumps or stops there
-    /// by the rules CalculateFilterInteraction gives beams, and hits the piece it meets.
+    /// A pulse enters the next tile in its direction: a filter beam there filters its colour, and
+    /// it passes, turns, splits, jumps or stops by the rules CalculateFilterInteraction gives
+    /// beams, and hits the piece it meets.
     /// </summary>
     void SendPulse(int fromX, int fromY, byte direction, byte colour)
     {
@@ -578,6 +579,17 @@ public class GameController : MonoBehaviour
         if (tile < 0)
         {
             return;
+        }
+        // A colour filter's beam lets through only its own colours; a pulse with none left goes
+        // out.
+        GlobalVariables.Filter filter = GlobalVariables.GetFilterAt(x, y);
+        if (filter != null && filter.colour != Pulse.NOTHING)
+        {
+            colour &= filter.colour;
+            if (colour == Pulse.NOTHING)
+            {
+                return;
+            }
         }
         byte pulse = (byte)(direction | colour);
         InteractableController ic = GlobalVariables.GetInteractableControllerAt(x, y);

@@ -64,4 +64,29 @@ public class MainGameTests
         Assert.Equal(0, receiver.CurrentPower);
         Assert.True(receiver.Unlocked);
     }
+
+    [Fact]
+    public void FilterBeamTurnsAtAClickedMirrorAndFiltersThePulsesItCrosses()
+    {
+        Play.Continue(7, 15, 4);
+        Play.Lines("wait 4");
+
+        // The green beam turns up at (104,217) and right at (104,213), across the blue line,
+        // which it stops.
+        Assert.Equal(Pulse.GREEN, GlobalVariables.GetFilterAt(108, 213).colour);
+        Assert.NotNull(GlobalVariables.GetFilterControllerAt(108, 213));
+        Assert.NotEqual(0, GlobalVariables.GetPulseAt(108, 214));
+        Assert.Equal(0, GlobalVariables.GetPulseAt(108, 212));
+
+        Play.ClickTile(104, 217);
+        Play.Lines("wait 3");
+        Assert.NotNull(GlobalVariables.GetFilterAt(104, 219));
+        for (int x = 104; x <= 109; x++)
+        {
+            Assert.Null(GlobalVariables.GetFilterAt(x, 213));
+        }
+        Assert.Null(GlobalVariables.GetFilterControllerAt(108, 213));
+        Assert.NotEqual(0, GlobalVariables.GetPulseAt(108, 212) & Pulse.BLUE);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
