@@ -194,6 +194,8 @@ public static class MainScene
         flags.Flags = FlagCodes.Select(Sprite.Create).ToArray();
         flags.EmptySprite = emptyFlag.GetComponent<SpriteRenderer>();
         flags.FlagParent = Node(flags.gameObject, "FlagParent");
+        // Flag 0 sits on cell (3, 1) of the page, where GetFlagNumber looks for it.
+        flags.FlagParent.transform.localPosition = new Vector3(-4, 6, 0);
         flags.FlagPointer = Item("FlagPointer");
         return flags.gameObject;
     }

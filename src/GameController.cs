@@ -87,6 +87,7 @@ public class GameController : MonoBehaviour
     private int carryFromX, carryFromY;
     private bool undoHeld;
     private bool pauseHeld;
+    private bool pauseIconShown, timeIconsShown;
     private bool fastForwarding;
     // Distortion while fast-forwarding, as after an undo.
     public float fastForwardDistortion = 0.003f;
@@ -132,6 +133,8 @@ public class GameController : MonoBehaviour
         }
         settingsController.gameObject.SetActive(false);
         PauseRoot.SetActive(false);
+        // The HUD stays out of sight until play starts.
+        ShowHud(false);
         ShowSlotMenu();
     }
 
@@ -351,6 +354,41 @@ public class GameController : MonoBehaviour
         audioController.SetMusicTo(GlobalVariables.CurrentSample, true);
         audioController.StartMusic();
         state = State.PLAYING;
+        ShowHud(true);
+        FadeInIcons();
+    }
+
+    void ShowHud(bool show)
+    {
+        GlobalVariables.DisableUIToggle = !show;
+        if (GlobalVariables.DisableUI != null)
+        {
+            GlobalVariables.DisableUI(!show);
+        }
+    }
+
+    /// <summary>
+    /// Each icon fades in, with its button prompt, once its job first becomes possible: pause and
+    /// hints after the intro, undo and fast-forward from game phase 4.
+    /// </summary>
+    void FadeInIcons()
+    {
+        if (GlobalVariables.CurrentGamePhase >= 1 && !pauseIconShown)
+        {
+            pauseIconShown = true;
+            pauseIcon.SetButtonText("PauseK");
+            pauseIcon.StartFadeIn(0.5f, true);
+            hintIcon.SetButtonText("ClickM");
+            hintIcon.StartFadeIn(1f, true);
+        }
+        if (GlobalVariables.CurrentGamePhase >= 4 && !timeIconsShown)
+        {
+            timeIconsShown = true;
+            undoIcon.SetButtonText("Undo");
+            undoIcon.StartFadeIn(0.5f, true);
+            fastForwardIcon.SetButtonText("FF");
+            fastForwardIcon.StartFadeIn(1f, true);
+        }
     }
 
     //================ SCREENS

@@ -89,4 +89,67 @@ public class MainGameTests
         Assert.NotEqual(0, GlobalVariables.GetPulseAt(108, 212) & Pulse.BLUE);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void ClicksAndMovesAreUndone()
+    {
+        Play.Continue(5, 15, 4);
+        InteractableController mirror = PieceAt(81, 218);
+
+        Play.ClickTile(81, 218);
+        Assert.Equal(108, GlobalVariables.GetTileAt(81, 218));
+        Play.Lines("press Undo", "wait 0.05", "release Undo", "wait 0.05");
+        Assert.Equal(107, GlobalVariables.GetTileAt(81, 218));
+
+        Play.Lines("tile 81 218", "press ClickM", "wait 0.1", "tile 78 220", "wait 0.1", "release ClickM", "wait 0.1");
+        Assert.Equal(107, GlobalVariables.GetTileAt(78, 220));
+        Assert.Equal(0, GlobalVariables.GetTileAt(81, 218));
+        Assert.Same(mirror, PieceAt(78, 220));
+        Play.Lines("press Undo", "wait 0.05", "release Undo", "wait 0.05");
+        Assert.Equal(107, GlobalVariables.GetTileAt(81, 218));
+        Assert.Equal(0, GlobalVariables.GetTileAt(78, 220));
+        Assert.Same(mirror, PieceAt(81, 218));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void SettingsFromThePauseScreenReachTheMusicTheSaveAndTheLabels()
+    {
+        Play.Continue(5, 15, 4);
+        GameController game = Object.FindObjectOfType<GameController>();
+        SettingsController settings = game.settingsController;
+
+        Play.Lines("press PauseK", "wait 0.1", "release PauseK", "wait 0.1");
+        Assert.True(GlobalVariables.PauseMenuOpen);
+        Play.Lines("cell 9 7");
+        Play.Click();
+
+        // The fifth piece of the music bar on the first page.
+        Play.Lines("cell 7 6");
+        Play.Click();
+        Assert.Equal(5, GlobalVariables.MusicLevel);
+
+        // The flag page, and its second flag.
+        string label = settings.Texts[0].text;
+        Play.Lines("cell 14 0");
+        Play.Click();
+        Play.Lines("cell 5 1");
+        Play.Click();
+        Assert.Equal(GlobalVariables.validLanguages[1], GlobalVariables.GetCurrentLanguage());
+        Assert.NotEqual(label, settings.Texts[0].text);
+
+        // Back to the pause screen, and resume.
+        Play.Lines("cell 0 0");
+        Play.Click();
+        Play.Lines("cell 5 7");
+        Play.Click();
+        Assert.False(GlobalVariables.PauseMenuOpen);
+        AudioSource mainMusic = game.audioController.GetComponents<AudioSource>()[1];
+        Assert.Equal(5 * GlobalVariables.VolumeMultiplier, mainMusic.volume, 4);
+
+        GlobalVariables.LoadLevelStates();
+        Assert.Equal(5, GlobalVariables.GetLevelState(0).MusicLevel);
+        Assert.Equal(1, GlobalVariables.GetLevelState(0).Language);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
