@@ -66,6 +66,12 @@ public static class MainScene
         game.undoIcon = undoIcon;
         game.fastForwardIcon = MakeTimeTravelIcon(hud, "FastForwardIcon");
         game.wishlistIcon = MakeWishlist(hud);
+        // The icons along the top right of the view, the wishlist link below them.
+        Place(pauseIcon.gameObject, 16, 8.5f, 5);
+        Place(game.hintIcon.gameObject, 14, 8.5f, 5);
+        Place(undoIcon.gameObject, 12, 8.5f, 5);
+        Place(game.fastForwardIcon.gameObject, 10, 8.5f, 5);
+        Place(game.wishlistIcon.gameObject, 16, -8.5f, 5);
         // One child per branch (red, green, blue), lit as each branch is finished.
         game.treeIndicator = Node(hud, "TreeIndicator");
         Many(3, i => QuadObject(game.treeIndicator, "Tree" + i, false));

@@ -114,6 +114,10 @@ public class GameController : MonoBehaviour
         GlobalVariables.SetQualitySettings(qualityAssets);
         // The mini game's last scene leaves its distortion behind.
         GlobalVariables.FastForwardAmount = 0f;
+        // Nothing holds the player's hands as a scene starts.
+        GlobalVariables.PauseMenuOpen = GlobalVariables.BlockCursor = GlobalVariables.cursorOverrideOff = GlobalVariables.BlockFastForward = false;
+        // Tesseract scenes put the glitch rate back to this when they end.
+        GlobalVariables.BaseGlitchFrequency = GlobalVariables.GlitchFrequency;
 
         // At 120 BPM a beat is 0.5 s and a 4-beat bar 2 s.
         beatTime = 60.0f / BPM;
@@ -170,6 +174,7 @@ public class GameController : MonoBehaviour
             UpdateFastForward();
             UpdateBeat();
             ProcessFilters();
+            UpdateAmbience();
 
             if (!screenChanging && (GlobalVariables.targetScreenX != GlobalVariables.currentScreenX || GlobalVariables.targetScreenY != GlobalVariables.currentScreenY))
             {
@@ -319,6 +324,8 @@ public class GameController : MonoBehaviour
         GlobalVariables.SurroundLevel = lsh.SurroundLevel;
         timeSinceLastBeat = lsh.TimeSinceLastBeat;
         timeSinceLastBar = lsh.TimeSinceLastBar;
+        HintSystem.LoadHints();
+        GlobalVariables.ClearUndoList();
 
         if (lsh.CurrentlyUsed)
         {
@@ -333,6 +340,7 @@ public class GameController : MonoBehaviour
         }
 
         MenuRoot.SetActive(false);
+        audioController.PlayLoadingBar();
         audioControllerUI.PauseMusic(true);
         audioControllerUI.PlayFadeOut();
         levelBuilder.BuildLevel(lsh.LevelState, GlobalVariables.GetCurrentFilterState(), LevelBuilt, audioController, loadingSource, loadingLowPass);
@@ -352,10 +360,46 @@ public class GameController : MonoBehaviour
 
         audioController.LoadHappened();
         audioController.SetMusicTo(GlobalVariables.CurrentSample, true);
+        if (!IsIntroComplete())
+        {
+            // The intro plays its own music on the pause layer, and the player watches the logo
+            // form until the boom.
+            audioController.introMusicOn = true;
+            audioController.SetIntroMusic();
+            GlobalVariables.BlockCursor = true;
+        }
+        else
+        {
+            ShowLettersAtOnce();
+        }
         audioController.StartMusic();
+        audioController.PlayFadeIn();
+        for (int node = 0; node < wayMarkers.Length; node++)
+        {
+            wayMarkers[node].SetActive(!GlobalVariables.powerNodesActive[node]);
+        }
         state = State.PLAYING;
+        if (GlobalVariables.CheckTesseract != null)
+        {
+            GlobalVariables.CheckTesseract();
+        }
         ShowHud(true);
         FadeInIcons();
+        hintIcon.CheckForHintUpdates();
+        hintIcon.CheckHintStatus(true);
+    }
+
+    /// <summary>
+    /// Past the intro the logo's letters stand at once instead of forming.
+    /// </summary>
+    void ShowLettersAtOnce()
+    {
+        foreach (LetterController letter in FindObjectsOfType<LetterController>())
+        {
+            letter.StopAllCoroutines();
+            Vector3 position = letter.transform.position;
+            letter.SetupLetterBasic(GlobalVariables.GetTileAt(Mathf.RoundToInt(position.x), -Mathf.RoundToInt(position.y)) - 181);
+        }
     }
 
     void ShowHud(bool show)
@@ -446,6 +490,7 @@ public class GameController : MonoBehaviour
         bool zoneChange = oldZone != newZone;
         DeactivateFastForward(false);
 
+        audioController.PlayCameraNoise();
         LeaveScreen(oldX, oldY);
         EnterScreen(newX, newY);
         if (zoneChange)
@@ -477,9 +522,39 @@ public class GameController : MonoBehaviour
             audioController.FinaliseZoneChangeViaGate(newZone);
         }
 
+        // Play proper begins once the intro zone is left.
+        if (GlobalVariables.CurrentGamePhase < 4 && newZone != GlobalVariables.Zone.INTRO)
+        {
+            GlobalVariables.CurrentGamePhase = 4;
+            FadeInIcons();
+        }
+        if (GlobalVariables.CheckTesseract != null)
+        {
+            GlobalVariables.CheckTesseract();
+        }
+        hintIcon.CheckHintStatus(true);
         SaveGame(true);
         Instantiate(SaveIconPiece).GetComponent<SaveIconController>().StartFade(0f, 0.5f);
         screenChanging = false;
+    }
+
+    /// <summary>
+    /// Now and then the factory noises sound and, with glitches on, the screen glitches; Tesseract
+    /// scenes turn the rates up or the noises off.
+    /// </summary>
+    void UpdateAmbience()
+    {
+        if (Random.value < GlobalVariables.FactoryNoiseFrequency)
+        {
+            audioController.PlayFactoryNoise();
+        }
+        if (GlobalVariables.GlitchEnabled && Random.value < GlobalVariables.GlitchFrequency)
+        {
+            GlobalVariables.DistortTime = Time.realtimeSinceStartup;
+            GlobalVariables.DistortAmount = GlobalVariables.GlitchSeverity;
+            audioController.PlayGlitchNoise();
+        }
+        GlobalVariables.DistortAmount = Mathf.Max(0f, GlobalVariables.DistortAmount - (Time.deltaTime * GlobalVariables.GlitchSeverity * 4f));
     }
 
     void UpdateCamera()
@@ -879,6 +954,11 @@ public class GameController : MonoBehaviour
 
         UpdateCursor();
 
+        if (clicked && carried == null && IsMouseOver(hintIcon.Root))
+        {
+            UseHint();
+            return;
+        }
         if (GlobalVariables.DragClickDisabled)
         {
             ClickTwice(clicked);
@@ -943,6 +1023,31 @@ public class GameController : MonoBehaviour
         if (carried != null)
         {
             carried.VisibleLocation = new Vector3(cursorX, -cursorY, carried.BaseLocation.z);
+        }
+    }
+
+    bool IsMouseOver(GameObject icon)
+    {
+        Vector3 mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector3 position = icon.transform.position;
+        return Mathf.Abs(mouse.x - position.x) <= 0.5f && Mathf.Abs(mouse.y - position.y) <= 0.5f;
+    }
+
+    /// <summary>
+    /// The hint icon, when it can hint, gives the screen's next hint: a shot flies from the icon to
+    /// the hinted tile and marks it.
+    /// </summary>
+    void UseHint()
+    {
+        if (!hintIcon.CanHint)
+        {
+            return;
+        }
+        GlobalVariables.Location hint = hintIcon.GiveHint();
+        hintIcon.ButtonClicked();
+        if (hint.x >= 0 && GlobalVariables.GetHintShotControllerAt(hint.x, hint.y) == null)
+        {
+            Instantiate(HintShotPiece, hintIcon.Root.transform.position, Quaternion.identity).GetComponent<HintShotController>().FireHint(hint);
         }
     }
 
@@ -1028,6 +1133,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     void ClickPiece(InteractableController ic)
     {
+        GlobalVariables.DestroyHintAt(ic.TileX, ic.TileY);
         int before = GlobalVariables.GetTileAt(ic.TileX, ic.TileY);
         int after = ic.ClickPiece();
         if (after >= 0 && after != before)
@@ -1043,6 +1149,7 @@ public class GameController : MonoBehaviour
         carried = ic;
         carryFromX = ic.TileX;
         carryFromY = ic.TileY;
+        GlobalVariables.DestroyHintAt(carryFromX, carryFromY);
         ic.FadePiece(true);
         audioController.PlayPickupPiece();
     }
@@ -1372,6 +1479,12 @@ public class GameController : MonoBehaviour
         if (pause)
         {
             PauseGame();
+            // After the first cut-scene the game is in play proper.
+            if (fromCutScene && GlobalVariables.CurrentGamePhase < 4)
+            {
+                GlobalVariables.CurrentGamePhase = 4;
+                FadeInIcons();
+            }
         }
         else
         {
@@ -1379,17 +1492,32 @@ public class GameController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A node's way marker goes once the node starts firing.
+    /// </summary>
     public void HideWayMarker(int node)
     {
+        wayMarkers[node].SetActive(false);
     }
 
+    /// <summary>
+    /// The intro is game phase 0; the boom ends it.
+    /// </summary>
     public bool IsIntroComplete()
     {
-        return true;
+        return GlobalVariables.CurrentGamePhase > 0;
     }
 
+    /// <summary>
+    /// The goo masks slide away while a Tesseract scene plays and back when it ends.
+    /// </summary>
     public void MoveGooMasks(bool show)
     {
+        for (int i = 0; i < gooMasks.Length; i++)
+        {
+            gooMasks[i].SetActive(show);
+            audioController.PlayMaskSlide(i);
+        }
     }
 
     /// <summary>
@@ -1409,6 +1537,10 @@ public class GameController : MonoBehaviour
         audioController.PauseAllAudio(true);
         audioController.PauseMusic(false);
         audioController.CrossFadeMusicVolumes(0f);
+        if (audioController.introMusicOn)
+        {
+            audioController.PauseIntroMusic();
+        }
         pauseIcon.ButtonClicked();
         interactiveCursor.AnimateToMapPosition();
         ShowPauseScreen();
@@ -1446,15 +1578,49 @@ public class GameController : MonoBehaviour
         state = State.PLAYING;
         GlobalVariables.PauseMenuOpen = false;
         audioController.PauseAllAudio(false);
-        audioController.CrossFadeMusicVolumes(1f);
+        if (audioController.introMusicOn)
+        {
+            audioController.RestartIntroMusic();
+        }
+        else
+        {
+            audioController.CrossFadeMusicVolumes(1f);
+        }
         interactiveCursor.AnimateFromMapPosition();
 
         GlobalVariables.SetAudioLevelsInSaveStates();
         GlobalVariables.SaveLevelStates();
     }
 
+    /// <summary>
+    /// The end of the intro: the logo breaks with a boom, the zone's music takes over from the
+    /// intro's, the screen glitches, the camera shakes and play begins.
+    /// </summary>
     public void PlayBoom()
     {
+        GlobalVariables.CurrentGamePhase = 1;
+        GlobalVariables.BlockCursor = false;
+        audioController.introMusicOn = false;
+        audioController.PlayLogoClunk2();
+        audioController.CrossFadeMusicVolumes(1f);
+        GlobalVariables.DistortTime = Time.realtimeSinceStartup;
+        GlobalVariables.DistortAmount = GlobalVariables.GlitchSeverity * 10f;
+        StartCoroutine(ShakeCamera(1f, 0.5f));
+        FadeInIcons();
+        SaveGame(true);
+    }
+
+    IEnumerator ShakeCamera(float totalTime, float shake)
+    {
+        float timeTaken = 0f;
+        while (timeTaken < totalTime)
+        {
+            timeTaken += Time.deltaTime;
+            float multiplier = 1f - Easing.easeInCubic(timeTaken / totalTime);
+            GlobalVariables.CameraModifier = new Vector3(Random.Range(-shake, shake) * multiplier, Random.Range(-shake, shake) * multiplier, 0);
+            yield return null;
+        }
+        GlobalVariables.CameraModifier = Vector3.zero;
     }
 
     /// <summary>
@@ -1475,8 +1641,17 @@ public class GameController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The Tesseract is beaten: the outro music plays, the game is reported complete and the slot
+    /// saved; the Tesseract's fake cursor takes over.
+    /// </summary>
     public void TriggerGameOutro()
     {
+        GlobalVariables.TesseractDead = true;
+        audioController.StartOutroMusic();
+        UnityAnalytics.SendGameCompleted(GlobalVariables.STATE_NUMBER, GlobalVariables.BarsTaken);
+        tesseractController.EnableFakeCursor(true);
+        SaveGame(true);
     }
 
     private void OnDestroy()

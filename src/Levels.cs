@@ -123,4 +123,183 @@ public partial class Levels
     public static int[,] FirstIntroMap = new int[15, 15];
 
     public static int[,] IntroMap1 = new int[15, 15];
+
+    /// <summary>
+    /// The hints: screenX, screenY, tileX, tileY for each, a screen's hints in the order they are
+    /// given. A hint points at the piece the player should click (or drag) next.
+    /// </summary>
+    // Screens along the way from the start, each with the clicks that open its way on: a node's or
+    // mini cannon's first (it charges while the beam stays on it; a charged receiver stays open),
+    // then the exits, the one leading further first. A piece named again is clicked back, since
+    // the mirror before an exit turns the beam from the exits after it.
+    public static int[] Hints = new int[]
+    {
+        // (3,16) right (51,231) (51,227)
+        3,16,51,231, 3,16,51,227,
+        // (4,16) drag the blocker off the green beam
+        4,16,68,229,
+        // (5,16) up (73,232)
+        5,16,73,232,
+        // (5,15) right (81,218)
+        5,15,81,218,
+        // (6,15) right (95,217); down (94,219) (95,217)
+        6,15,95,217, 6,15,94,219, 6,15,95,217,
+        // (7,15) right (104,217) (111,214)
+        7,15,104,217, 7,15,111,214,
+        // (8,15) up (124,217); right (124,222) (124,217)
+        8,15,124,217, 8,15,124,222, 8,15,124,217,
+        // (9,15) right (139,212)
+        9,15,139,212,
+        // (8,14) up (121,202)
+        8,14,121,202,
+        // (10,15) right (153,215)
+        10,15,153,215,
+        // (8,13) node 0 (117,185); up (120,186)
+        8,13,117,185, 8,13,120,186,
+        // (11,15) down (160,222)
+        11,15,160,222,
+        // (8,12) up (122,171)
+        8,12,122,171,
+        // (11,16) node 1 (160,227); right (158,230) (160,227)
+        11,16,160,227, 11,16,158,230, 11,16,160,227,
+        // (8,11) up (122,162)
+        8,11,122,162,
+        // (12,16) down (170,234)
+        12,16,170,234,
+        // (8,10) up (115,144); left (113,147)
+        8,10,115,144, 8,10,113,147,
+        // (8,9) up (123,129)
+        8,9,123,129,
+        // (8,8) up (118,113)
+        8,8,118,113,
+        // (8,7) right (123,99)
+        8,7,123,99,
+        // (9,7) up (136,100); right (135,108)
+        9,7,136,100, 9,7,135,108,
+        // (10,7) right (144,102)
+        10,7,144,102,
+        // (9,6) up (131,89)
+        9,6,131,89,
+        // (11,7) right (167,101)
+        11,7,167,101,
+        // (9,5) up (135,71)
+        9,5,135,71,
+        // (12,7) right (181,109)
+        12,7,181,109,
+        // (9,4) up (137,60)
+        9,4,137,60,
+        // (13,7) down (193,109); up (190,106)
+        13,7,193,109, 13,7,190,106,
+        // (9,3) up (129,48)
+        9,3,129,48,
+        // (13,6) node 3 (190,91)
+        13,6,190,91,
+        // (13,8) down (188,124)
+        13,8,188,124,
+        // (9,2) node 6 (135,35); up (133,31)
+        9,2,135,35, 9,2,133,31,
+        // (13,9) down (186,137)
+        13,9,186,137,
+        // (9,1) left (129,20); up (132,22)
+        9,1,129,20, 9,1,132,22,
+        // (13,10) down (191,149)
+        13,10,191,149,
+        // (9,0) right (136,10)
+        9,0,136,10,
+        // (8,1) up (117,15)
+        8,1,117,15,
+        // (13,11) right (195,159)
+        13,11,195,159,
+        // (10,0) right (145,5)
+        10,0,145,5,
+        // (8,0) left (114,7)
+        8,0,114,7,
+        // (14,11) right (207,161)
+        14,11,207,161,
+        // (11,0) right (166,4)
+        11,0,166,4,
+        // (7,0) left (102,4)
+        7,0,102,4,
+        // (15,11) right (223,160)
+        15,11,223,160,
+        // (12,0) right (179,8)
+        12,0,179,8,
+        // (6,0) left (88,4)
+        6,0,88,4,
+        // (16,11) node 2 (231,158)
+        16,11,231,158,
+        // (13,0) right (194,6)
+        13,0,194,6,
+        // (5,0) mini cannon (77,9); down (80,12) (77,9)
+        5,0,77,9, 5,0,80,12, 5,0,77,9,
+        // (14,0) right (208,3)
+        14,0,208,3,
+        // (5,1) down (81,27)
+        5,1,81,27,
+        // (15,0) right (223,4)
+        15,0,223,4,
+        // (5,2) mini cannon (80,37); left (74,37) (80,37); right (81,33); down (76,37) (74,37) (81,33)
+        5,2,80,37, 5,2,74,37, 5,2,80,37, 5,2,81,33, 5,2,76,37, 5,2,74,37, 5,2,81,33,
+        // (16,0) locks 0351 (228,9) (230,11) (232,11) (234,9)
+        16,0,228,9, 16,0,230,11, 16,0,232,11, 16,0,234,9,
+        // (4,2) mini cannon (65,34); left (60,34)
+        4,2,65,34, 4,2,60,34,
+        // (6,2) down (90,40)
+        6,2,90,40,
+        // (3,2) left (43,31); up (49,31) (43,31)
+        3,2,43,31, 3,2,49,31, 3,2,43,31,
+        // (3,1) mini cannon (52,17)
+        3,1,52,17,
+        // (2,2) left (30,32)
+        2,2,30,32,
+        // (1,2) down (22,39); up (17,37) (22,39)
+        1,2,22,39, 1,2,17,37, 1,2,22,39,
+        // (1,1) right (26,21)
+        1,1,26,21,
+        // (1,3) down (17,47)
+        1,3,17,47,
+        // (2,1) node 7 (39,21)
+        2,1,39,21,
+        // (1,4) down (21,68)
+        1,4,21,68,
+        // (1,5) down (21,82)
+        1,5,21,82,
+        // (1,6) node 5 (21,89); down (25,92) (21,89)
+        1,6,21,89, 1,6,25,92, 1,6,21,89,
+        // (1,7) down (21,110)
+        1,7,21,110,
+        // (1,8) down (18,118)
+        1,8,18,118,
+        // (1,9) down (26,138)
+        1,9,26,138,
+        // (1,10) left (17,152)
+        1,10,17,152,
+        // (0,10) down (2,152)
+        0,10,2,152,
+        // (0,11) node 4 (6,161)
+        0,11,6,161
+    };
+
+    /// <summary>
+    /// The hint updates in HintSystem's order (first purple, second purple, purple detour, first
+    /// blue detour, blue boss 1, red mini detour 1, red switch room, red end of detour, red boss
+    /// room, final red room): each gives, in the same form, new hints for the screens it names.
+    /// </summary>
+    // Only (8,15) and (1,6) are in this world; each gets the clicks toward its other way, the
+    // new piece first, so they work whether or not the first way's mirror was clicked.
+    public static int[][] HintUpdates = new int[][]
+    {
+        new int[] { },   // 0 first purple (9,14): not in this world
+        // 1 second purple (8,15): right (124,222), then (124,217) back if up was opened
+        new int[] { 8,15,124,222, 8,15,124,217 },
+        new int[] { },   // 2 purple detour (12,14): not in this world
+        new int[] { },   // 3 first blue detour (17,11): not in this world
+        new int[] { },   // 4 blue boss 1 (15,5): not in this world
+        new int[] { },   // 5 red mini detour 1 (4,12): not in this world
+        new int[] { },   // 6 red switch room (0,13): not in this world
+        new int[] { },   // 7 red end of detour (0,12): not in this world
+        new int[] { },   // 8 red boss room (2,7): not in this world
+        // 9 final red room: node 5's screen (1,6): down (25,92), then (21,89) back off node 5
+        new int[] { 1,6,25,92, 1,6,21,89 }
+    };
 }

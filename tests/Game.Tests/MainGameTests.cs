@@ -23,6 +23,11 @@ public class MainGameTests
         Assert.True(PieceAt(51, 231).gameObject.activeSelf);
         Assert.False(PieceAt(122, 217).gameObject.activeSelf);
 
+        // The logo forms and breaks before the player's hands are free.
+        Assert.False(GlobalVariables.GC.IsIntroComplete());
+        Play.Lines("wait 88");
+        Assert.True(GlobalVariables.GC.IsIntroComplete());
+
         // The tutorial: two mirrors turn the letters' red line onto the exit receiver.
         Play.ClickTile(51, 231);
         Play.ClickTile(51, 227);
@@ -42,8 +47,7 @@ public class MainGameTests
     [Fact]
     public void BeatsCarryPulsesOnlyAlongTheMirrorsToChargeTheReceiver()
     {
-        Play.Start();
-        Play.ChooseSlot(0);
+        Play.Continue(3, 16, 1);
         EmitterReceiver receiver = GlobalVariables.GetEmitter(56, 227);
 
         // As built, the mirror at (51,231) sends the letter's red line down onto the hint tile.
@@ -150,6 +154,32 @@ public class MainGameTests
         GlobalVariables.LoadLevelStates();
         Assert.Equal(5, GlobalVariables.GetLevelState(0).MusicLevel);
         Assert.Equal(1, GlobalVariables.GetLevelState(0).Language);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheHintIconFiresAShotOntoTheHintedTileThenCoolsDown()
+    {
+        Play.Continue(7, 15, 4);
+        HintIconController icon = GlobalVariables.HintIconControl;
+        Assert.True(icon.CanHint);
+
+        Vector3 iconOnScreen = Camera.main.WorldToScreenPoint(icon.Root.transform.position);
+        Play.Lines("mouse " + iconOnScreen.x + " " + iconOnScreen.y);
+        Play.Click();
+        Play.Lines("wait 2");
+
+        // The screen's first hint is the mirror at (104,217); the shot lands on it, and the second
+        // hint waits for the cool-down.
+        HintShotController shot = GlobalVariables.GetHintShotControllerAt(104, 217);
+        Assert.Equal(new Vector3(104, -217, -4.5f), shot.transform.position);
+        Assert.True(HintSystem.IsNewHint(7, 15));
+        Assert.False(icon.CanHint);
+
+        // Using the hinted piece takes the marker away.
+        Play.ClickTile(104, 217);
+        Play.Lines("wait 1");
+        Assert.Null(GlobalVariables.GetHintShotControllerAt(104, 217));
         Assert.Empty(Engine.Exceptions);
     }
 }
