@@ -30,7 +30,8 @@ public static class Program
     /// <summary>
     /// One typed line: press NAME, release NAME, axis NAME VALUE, mouse X Y (screen pixels),
     /// tile X Y (the mouse onto a world tile), cell X Y (onto a cell of the page in view), wait
-    /// SECONDS, look, quit. Blank lines and # comments are skipped.
+    /// SECONDS, overlay on|off (the Steam overlay), look, quit. Blank lines and # comments are
+    /// skipped.
     /// </summary>
     public static bool Command(string line)
     {
@@ -66,13 +67,17 @@ public static class Program
                 case "wait":
                     Engine.Run(Number(words[1]));
                     break;
+                case "overlay":
+                    // The Steam overlay opening (on) or closing (off).
+                    Steamworks.SteamUtils.SimulateOverlay(words[1] == "on");
+                    break;
                 case "look":
                     Console.Out.Write(Look.Screen());
                     break;
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("? words: press, release, axis, mouse, tile, cell, wait, look, quit");
+                    Console.Out.WriteLine("? words: press, release, axis, mouse, tile, cell, wait, overlay, look, quit");
                     break;
             }
         }

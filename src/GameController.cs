@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.Rendering.LWRP;
 using UnityEngine.Rendering.PostProcessing;
 
@@ -77,7 +78,7 @@ public class GameController : MonoBehaviour
     private bool screenChanging;
     private bool clickHeld;
     private int menuTileValue;
-    private readonly List<GameObject> menuDeletePieces = new List<GameObject>();
+    private readonly GameObject[] menuPieces = new GameObject[9];
     private readonly List<PulseController> pulsePool = new List<PulseController>();
 
     //================ HANDS
@@ -126,6 +127,11 @@ public class GameController : MonoBehaviour
 
     void Start()
     {
+        PlatformAPIController.SetPlatform();
+        PlatformAPIController.APITest();
+        PlatformAPIController.SetSteamOverlayCallback();
+        PlatformAPIController.SetSteamRichPresence(PlatformAPIController.RichPresence.MAIN_MENU);
+
         GlobalVariables.LoadLevelStates();
         // Every empty slot gets a blank state, so slot 0 is never null in a written save file.
         for (int i = 0; i < 3; i++)
@@ -194,39 +200,52 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Lays out the slot menu from Levels.MenuMap: codes 1-3 are the red, green and blue slots,
-    /// 4-6 delete them; a delete tile only shows for a slot in use.
+    /// 4-6 delete them and 7-9 open their mini game. A delete tile shows only for a slot in use,
+    /// a mini game tile only for a slot holding all four HJEM letters.
     /// </summary>
     void ShowSlotMenu()
     {
         state = State.MENU;
         MenuRoot.SetActive(true);
-        menuDeletePieces.Clear();
         for (int y = 0; y < GlobalVariables.screenHeightInTiles; y++)
         {
             for (int x = 0; x < GlobalVariables.screenWidthInTiles; x++)
             {
                 int tile = GlobalVariables.GetMenuTileAt(x, y);
-                if (tile < 1 || tile > 6)
+                if (tile < 1 || tile > 9)
                 {
                     continue;
                 }
-                GameObject piece = Instantiate(tile < 4 ? MenuSlotPiece : MenuDeletePiece, MenuRoot.transform);
-                piece.transform.localPosition = new Vector3(x - 7, 7 - y, 0);
                 int slot = (tile - 1) % 3;
+                GameObject piece = Instantiate(tile > 3 && tile < 7 ? MenuDeletePiece : MenuSlotPiece, MenuRoot.transform);
+                piece.transform.localPosition = new Vector3(x - 7, 7 - y, 0);
                 foreach (MeshRenderer mr in piece.GetComponentsInChildren<MeshRenderer>())
                 {
                     mr.material = GlobalVariables.GetColourMaterial(false, slot == 0, slot == 1, slot == 2);
                 }
-                if (tile > 3)
-                {
-                    menuDeletePieces.Add(piece);
-                    piece.SetActive(GlobalVariables.GetLevelState(slot).CurrentlyUsed);
-                }
+                menuPieces[tile - 1] = piece;
+                piece.SetActive(IsMenuTileOffered(tile));
             }
         }
 
         Camera.main.transform.position = MenuRoot.transform.position + new Vector3(0, 0, -10);
         audioControllerUI.StartMusic();
+        // The wishlist link shows with the slot menu.
+        wishlistIcon.StartFadeIn(1f);
+    }
+
+    bool IsMenuTileOffered(int tile)
+    {
+        int slot = (tile - 1) % 3;
+        if (tile > 6)
+        {
+            return GlobalVariables.isHJEMActive(slot);
+        }
+        if (tile > 3)
+        {
+            return GlobalVariables.GetLevelState(slot).CurrentlyUsed;
+        }
+        return tile > 0;
     }
 
     void UpdateSlotMenu(bool clicked)
@@ -236,16 +255,14 @@ public class GameController : MonoBehaviour
         {
             tile = GlobalVariables.GetMenuTileAt(x, y);
         }
-
-        // Deleting is only offered for a slot in use.
-        if (tile > 3 && !GlobalVariables.GetLevelState(tile - 4).CurrentlyUsed)
+        if (tile < 1 || tile > 9 || !IsMenuTileOffered(tile))
         {
             tile = 0;
         }
 
         if (tile != menuTileValue && tile != 0)
         {
-            if (tile > 3)
+            if (tile > 3 && tile < 7)
             {
                 audioControllerUI.PlayMouseOverDelete();
             }
@@ -256,13 +273,21 @@ public class GameController : MonoBehaviour
         }
         menuTileValue = tile;
 
-        if (clicked && tile > 0 && tile < 4)
+        if (!clicked || tile == 0)
+        {
+            return;
+        }
+        if (tile < 4)
         {
             ChooseSlot(tile - 1);
         }
-        else if (clicked && tile > 3)
+        else if (tile < 7)
         {
             DeleteSlot(tile - 4);
+        }
+        else
+        {
+            PlayMiniGame(tile - 7);
         }
     }
 
@@ -283,7 +308,24 @@ public class GameController : MonoBehaviour
         audioControllerUI.PlayDeleteNoise();
         GlobalVariables.CreateBlankLevelState(slot);
         GlobalVariables.SaveLevelStates();
-        menuDeletePieces[slot].SetActive(false);
+        for (int tile = slot + 4; tile <= 9; tile += 3)
+        {
+            if (menuPieces[tile - 1] != null)
+            {
+                menuPieces[tile - 1].SetActive(false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The HJEM mini game of a slot: its first scene; it comes back to this scene when finished or
+    /// quit.
+    /// </summary>
+    void PlayMiniGame(int slot)
+    {
+        GlobalVariables.STATE_NUMBER = slot;
+        audioControllerUI.PlayFadeOut();
+        SceneManager.LoadScene(1);
     }
 
     /// <summary>
@@ -340,6 +382,7 @@ public class GameController : MonoBehaviour
         }
 
         MenuRoot.SetActive(false);
+        wishlistIcon.StartFadeOut(0f);
         audioController.PlayLoadingBar();
         audioControllerUI.PauseMusic(true);
         audioControllerUI.PlayFadeOut();
@@ -367,10 +410,12 @@ public class GameController : MonoBehaviour
             audioController.introMusicOn = true;
             audioController.SetIntroMusic();
             GlobalVariables.BlockCursor = true;
+            PlatformAPIController.SetSteamRichPresence(PlatformAPIController.RichPresence.INTRO_ANIM);
         }
         else
         {
             ShowLettersAtOnce();
+            PlatformAPIController.UpdateZone(GlobalVariables.GetCurrentZone());
         }
         audioController.StartMusic();
         audioController.PlayFadeIn();
@@ -493,6 +538,7 @@ public class GameController : MonoBehaviour
         audioController.PlayCameraNoise();
         LeaveScreen(oldX, oldY);
         EnterScreen(newX, newY);
+        PlatformAPIController.UpdateZone(newZone);
         if (zoneChange)
         {
             audioController.SetUpForZoneChangeViaGate(newZone);
@@ -1314,6 +1360,7 @@ public class GameController : MonoBehaviour
     void OpenSettings()
     {
         HidePauseScreen();
+        UnityAnalytics.SendUIScreenVisited("Settings");
         ShowPage(settingsController.gameObject);
         settingsController.ResetSettingsScreens();
         ShowSettings();
@@ -1358,6 +1405,7 @@ public class GameController : MonoBehaviour
         }
         else if (tile == 10)
         {
+            UnityAnalytics.SendUIScreenVisited("Languages");
             settingsController.ShowFlagScreen();
         }
         else if (tile >= 15 && tile <= 18)
@@ -1385,6 +1433,7 @@ public class GameController : MonoBehaviour
         }
         else if (tile == 113)
         {
+            UnityAnalytics.SendUIScreenVisited("Settings 2");
             settingsController.ShowSettings2Screen();
         }
         settingsController.SetBinaryOptions();
@@ -1440,8 +1489,9 @@ public class GameController : MonoBehaviour
 
     public void OnApplicationQuit()
     {
-        if (state == State.PLAYING)
+        if (state == State.PLAYING || state == State.PAUSED)
         {
+            UnityAnalytics.SendScreenQuit(GlobalVariables.currentScreenX, GlobalVariables.currentScreenY);
             SaveGame(false);
         }
     }
@@ -1543,6 +1593,7 @@ public class GameController : MonoBehaviour
         }
         pauseIcon.ButtonClicked();
         interactiveCursor.AnimateToMapPosition();
+        PlatformAPIController.SetSteamRichPresence(PlatformAPIController.RichPresence.PAUSE_MENU);
         ShowPauseScreen();
     }
 
@@ -1551,6 +1602,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     void ShowPauseScreen()
     {
+        UnityAnalytics.SendUIScreenVisited("Pause");
         ShowPage(PauseRoot);
         for (int y = 0; y < GlobalVariables.screenHeightInTiles; y++)
         {
@@ -1587,6 +1639,7 @@ public class GameController : MonoBehaviour
             audioController.CrossFadeMusicVolumes(1f);
         }
         interactiveCursor.AnimateFromMapPosition();
+        PlatformAPIController.UpdateZone(GlobalVariables.GetCurrentZone());
 
         GlobalVariables.SetAudioLevelsInSaveStates();
         GlobalVariables.SaveLevelStates();
@@ -1600,6 +1653,8 @@ public class GameController : MonoBehaviour
     {
         GlobalVariables.CurrentGamePhase = 1;
         GlobalVariables.BlockCursor = false;
+        PlatformAPIController.ActivateError();
+        PlatformAPIController.UpdateZone(GlobalVariables.GetCurrentZone());
         audioController.introMusicOn = false;
         audioController.PlayLogoClunk2();
         audioController.CrossFadeMusicVolumes(1f);

@@ -54,8 +54,8 @@ namespace Steamworks
     }
 
     /// <summary>
-    /// A handler for one kind of Steam reply. It stays registered for good: the stand-in holds every
-    /// Callback made, so each Create adds one more handler.
+    /// A handler for one kind of Steam reply. The stand-in holds the Callbacks made; creating one
+    /// again for the same handler replaces the old one, which the caller has let go.
     /// </summary>
     public sealed class Callback<T> where T : struct
     {
@@ -76,6 +76,7 @@ namespace Steamworks
                 throw new ArgumentNullException(nameof(func));
             }
             Callback<T> callback = new Callback<T>(func);
+            registered.RemoveAll(old => old.func.Equals(func));
             registered.Add(callback);
             return callback;
         }

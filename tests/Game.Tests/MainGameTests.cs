@@ -1,4 +1,5 @@
 using System.IO;
+using Steamworks;
 using UnityEngine;
 using Xunit;
 
@@ -25,8 +26,12 @@ public class MainGameTests
 
         // The logo forms and breaks before the player's hands are free.
         Assert.False(GlobalVariables.GC.IsIntroComplete());
+        Assert.True(GlobalVariables.BlockCursor);
         Play.Lines("wait 88");
         Assert.True(GlobalVariables.GC.IsIntroComplete());
+        Assert.False(GlobalVariables.BlockCursor);
+        AudioController audio = GlobalVariables.AC;
+        Assert.Contains(audio.LogoClunk2, audio.GetComponents<AudioSource>()[2].OneShots);
 
         // The tutorial: two mirrors turn the letters' red line onto the exit receiver.
         Play.ClickTile(51, 231);
@@ -180,6 +185,45 @@ public class MainGameTests
         Play.ClickTile(104, 217);
         Play.Lines("wait 1");
         Assert.Null(GlobalVariables.GetHintShotControllerAt(104, 217));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheTesseractRisesOnItsBossScreenAndItsDefeatStartsTheOutro()
+    {
+        Play.Continue(5, 0, 4, 0);
+        TesseractController tesseract = GlobalVariables.TesseractReference;
+        Assert.True(tesseract.gameObject.activeSelf);
+        Assert.Equal((77f, -5f), (tesseract.transform.position.x, tesseract.transform.position.y));
+
+        // The last node's shots, once its beam is turned onto it, kill the Tesseract.
+        Play.Continue(2, 1, 11, 4);
+        Play.ClickTile(39, 21);
+        Play.Lines("wait 40");
+        Assert.True(GlobalVariables.powerNodesActive[7]);
+        Assert.True(GlobalVariables.TesseractDead);
+        Assert.Same(GlobalVariables.AC.OutroMusic, GlobalVariables.AC.GetComponents<AudioSource>()[1].clip);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void APowerNodeReachesSteamAndTheOverlayPausesTheGame()
+    {
+        SteamUserStats.AchievementsSet.Clear();
+        Play.Continue(11, 16, 4);
+
+        Play.Lines("overlay on", "wait 0.1");
+        Assert.True(GlobalVariables.PauseMenuOpen);
+        Assert.Equal("#InPauseMenu", SteamFriends.RichPresence["steam_display"]);
+        Play.Lines("overlay off", "press PauseK", "wait 0.1", "release PauseK", "wait 0.1");
+        Assert.False(GlobalVariables.PauseMenuOpen);
+
+        // The node's beam, once turned onto it, charges it; it fires and pauses after its scene.
+        Play.ClickTile(160, 227);
+        Play.Lines("wait 20");
+        Assert.True(GlobalVariables.powerNodesActive[1]);
+        Assert.Contains("NODE_2_ACTIVATED", SteamUserStats.AchievementsSet);
+        Assert.True(GlobalVariables.PauseMenuOpen);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -45,9 +45,9 @@ public static class Play
     }
 
     /// <summary>
-    /// Continues slot 0 as saved on a screen at a game phase, from the slot menu.
+    /// Continues slot 0 as saved on a screen at a game (and boss) phase, from the slot menu.
     /// </summary>
-    public static void Continue(int screenX, int screenY, int gamePhase)
+    public static void Continue(int screenX, int screenY, int gamePhase, int bossPhase = 0)
     {
         Start();
         LevelStateHolder slot = GlobalVariables.GetLevelState(0);
@@ -55,6 +55,7 @@ public static class Play
         slot.CurrScreenX = screenX;
         slot.CurrScreenY = screenY;
         slot.CurrentGamePhase = gamePhase;
+        slot.CurrentBossPhase = bossPhase;
         ChooseSlot(0);
     }
 
