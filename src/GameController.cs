@@ -672,9 +672,9 @@ public class GameController : MonoBehaviour
         {
             byte pulse = GlobalVariables.GetPulseAt(tile.x, tile.y);
             byte colour = (byte)(pulse & Pulse.COLOUR_PLUS_VOID);
-            if (GlobalVariables.DoesPulseNeedSplitting(tile.x, tile.y))
+            // A pulse that came into a prism last beat has its prism value in this beat's state.
+            if (GlobalVariables.GetPrevPrismValue(tile.x, tile.y) != -1)
             {
-                GlobalVariables.RemoveSplitPulse(tile.x, tile.y);
                 SplitPulse(tile.x, tile.y, (byte)(pulse & Pulse.DIRECTION_ONLY), colour);
             }
             else
@@ -768,9 +768,8 @@ public class GameController : MonoBehaviour
         }
         else if (tile > 110 && tile < 120)
         {
-            // The pulse splits on the next beat, from the prism as it was when the pulse came in.
+            // The pulse splits on the next beat, even if the prism is moved meanwhile.
             PlacePulse(x, y, pulse);
-            GlobalVariables.AddSplitPulse(x, y);
             GlobalVariables.SetPrevPrismValue(x, y, tile, false);
             HitPiece(ic, pulse);
         }

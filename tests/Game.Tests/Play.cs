@@ -49,8 +49,20 @@ public static class Play
     /// </summary>
     public static void Continue(int screenX, int screenY, int gamePhase, int bossPhase = 0)
     {
+        ContinueWith(screenX, screenY, gamePhase, bossPhase);
+    }
+
+    /// <summary>
+    /// As Continue, the slot's world also holding the given x, y, code tiles.
+    /// </summary>
+    public static void ContinueWith(int screenX, int screenY, int gamePhase, int bossPhase, params int[] tiles)
+    {
         Start();
         LevelStateHolder slot = GlobalVariables.GetLevelState(0);
+        for (int i = 0; i < tiles.Length; i += 3)
+        {
+            slot.LevelState[(tiles[i + 1] * GlobalVariables.tileWidth) + tiles[i]] = tiles[i + 2];
+        }
         slot.CurrentlyUsed = true;
         slot.CurrScreenX = screenX;
         slot.CurrScreenY = screenY;
