@@ -226,4 +226,38 @@ public class MainGameTests
         Assert.True(GlobalVariables.PauseMenuOpen);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void PulsesLightTheLastHJEMLetterAndTheSlotThenOffersTheMiniGame()
+    {
+        string save = Directory.CreateTempSubdirectory().FullName;
+        Play.Start(save);
+        LevelStateHolder slot = GlobalVariables.GetLevelState(0);
+        (slot.CurrentlyUsed, slot.CurrScreenX, slot.CurrScreenY, slot.CurrentGamePhase) = (true, 1, 5, 4);
+        slot.HJEMActivated[0] = slot.HJEMActivated[1] = slot.HJEMActivated[2] = true;
+        // Three letters don't open the mini game.
+        Play.Lines("cell 4 11");
+        Play.Click();
+        Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        Play.ChooseSlot(0);
+
+        // The way into the M's room, then its two mirrors turn the stream onto the letter.
+        Play.ClickTile(24, 76);
+        Play.Lines("wait 8");
+        Play.ClickTile(28, 76);
+        Play.Lines("wait 2");
+        Play.ClickTile(32, 76);
+        Play.ClickTile(32, 77);
+        Play.Lines("wait 10");
+        Assert.True(GlobalVariables.HJEMActive[3]);
+        Engine.Quit();
+
+        Play.Start(save);
+        Play.Lines("cell 4 11");
+        Play.Click();
+        Play.Lines("wait 0.1");
+        Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        Assert.NotNull(Object.FindObjectOfType<HJEMGameController>());
+        Assert.Empty(Engine.Exceptions);
+    }
 }
