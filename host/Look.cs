@@ -1,7 +1,10 @@
+using System;
 using System.Text;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The stand-in for the renderer: the current screen of the world as text, or the HJEM ring.
+/// The stand-in for the renderer: the page or current screen of the world as text, or the HJEM
+/// ring.
 /// </summary>
 public static class Look
 {
@@ -9,15 +12,40 @@ public static class Look
 
     public static string Screen()
     {
-        StringBuilder sb = new StringBuilder();
-        if (GlobalVariables.currentLevelState == null || GlobalVariables.currentScreenX < 0)
+        GameController game = GlobalVariables.GC;
+        if (SceneManager.GetActiveScene().buildIndex != 0 || game == null)
         {
-            if (HJEMGlobalVariables.BLOCK_ARRAY != null)
-            {
-                return Ring();
-            }
-            return "(no world built yet)\n";
+            return HJEMGlobalVariables.BLOCK_ARRAY != null ? Ring() : "(nothing to show)\n";
         }
+        SettingsController settings = game.settingsController;
+        if (game.MenuRoot.activeSelf)
+        {
+            return Page("slot menu: 1-3 play the red, green, blue slot; 4-6 delete it; 7-9 its mini game", GlobalVariables.GetMenuTileAt);
+        }
+        if (game.PauseRoot.activeSelf)
+        {
+            return Page("pause: 1 resume, 2 settings", GlobalVariables.GetPauseTileAt);
+        }
+        if (settings.gameObject.activeSelf && settings.FlagScreen.activeSelf)
+        {
+            return Page("languages: " + string.Join(", ", Array.ConvertAll(GlobalVariables.validLanguages, l => Array.IndexOf(GlobalVariables.validLanguages, l) + 1 + " " + l)),
+                (x, y) => Math.Max(0, settings.GetFlagTileVal(x, y) - 511));
+        }
+        if (settings.gameObject.activeSelf && settings.SettingsMenu2.activeSelf)
+        {
+            return Page("settings 2: 2/113 back, 11-13 bloom, 35-37 distortion, 21/23 goo flash off/on, 25/27 VHS off/on, 26 click twice, 28 drag, 33/38/31 surround 0/1/2",
+                GlobalVariables.GetSettings2TileAt);
+        }
+        if (settings.gameObject.activeSelf)
+        {
+            return Page("settings: 2 back, 10 language, 15-18 quality, 6/8 glitch off/on, 111/112 shake off/on, 22/41-49/24 music, 32/51-59/34 sound, 61-90 colours, 113 next page",
+                GlobalVariables.GetSettingsTileAt);
+        }
+        if (GlobalVariables.currentLevelState == null || game.levelBuilder.WholeBar.activeSelf)
+        {
+            return "(the world is being built)\n";
+        }
+        StringBuilder sb = new StringBuilder();
         int screenX = GlobalVariables.currentScreenX, screenY = GlobalVariables.currentScreenY;
         int x0 = screenX * GlobalVariables.tileWidthForScreenCalc, y0 = screenY * GlobalVariables.tileHeightforScreenCalc;
         sb.AppendLine("screen " + screenX + "," + screenY + ": tiles x " + x0 + "-" + (x0 + 14) + ", y " + y0 + "-" + (y0 + 14) + " (code, *colour where a pulse is)");
@@ -57,6 +85,30 @@ public static class Look
     /// The ring: every block by side and ring, the colour number of a moving block, '#' for a
     /// landed one.
     /// </summary>
+    /// <summary>
+    /// A 15 x 15 page in view, its cells as the "cell X Y" word counts them.
+    /// </summary>
+    private static string Page(string title, Func<int, int, int> tile)
+    {
+        StringBuilder sb = new StringBuilder(title + "\n   ");
+        for (int x = 0; x < 15; x++)
+        {
+            sb.Append(x.ToString().PadLeft(4));
+        }
+        sb.AppendLine();
+        for (int y = 0; y < 15; y++)
+        {
+            sb.Append(y.ToString().PadLeft(3));
+            for (int x = 0; x < 15; x++)
+            {
+                int code = tile(x, y);
+                sb.Append((code == 0 ? "." : code.ToString()).PadLeft(4));
+            }
+            sb.AppendLine();
+        }
+        return sb.ToString();
+    }
+
     private static string Ring()
     {
         int sides = HJEMGlobalVariables.NUM_SIDES, rings = HJEMGlobalVariables.NUM_RINGS;
