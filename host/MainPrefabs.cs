@@ -318,7 +318,7 @@ public static class MainPrefabs
             click.WholeIcon = Node(go, "WholeIcon");
             click.LeftClick = Quad(click.WholeIcon, "LeftClick");
             click.PiecesToFadeLocal = new[] { click.LeftClick, Quad(click.WholeIcon, "Mouse") };
-            click.ButtonControllerPrefab = Engine.Asset(() => Prompt(null).gameObject);
+            click.ButtonControllerPrefab = Engine.Asset(() => Prompt(null, "ClickM").gameObject);
         });
     }
 
@@ -329,7 +329,7 @@ public static class MainPrefabs
             drag.Background = QuadObject(go, "Background");
             drag.WholeIcon = Node(go, "WholeIcon");
             drag.PiecesToFadeLocal = Many(2, i => Quad(drag.WholeIcon, "Icon" + i));
-            drag.ButtonController = Prompt(go);
+            drag.ButtonController = Prompt(go, "ClickM");
         });
     }
 

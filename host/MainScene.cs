@@ -451,11 +451,12 @@ public static class MainScene
     }
 
     /// <summary>A button prompt: the key's outline and its text, faded together.</summary>
-    internal static ButtonPromptController Prompt(GameObject parent)
+    internal static ButtonPromptController Prompt(GameObject parent, string key = "")
     {
         ButtonPromptController prompt = Node(parent, "ButtonPrompt").AddComponent<ButtonPromptController>();
         prompt.PiecesToFade = new[] { Quad(prompt.gameObject, "Outline") };
         prompt.ButtonText = Text(prompt.gameObject, "Key");
+        prompt.ButtonText.text = key;
         return prompt;
     }
 
