@@ -67,4 +67,18 @@ public class HandsRuleTests
         }
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void KeysStepTheCursorBetweenClickablePieces()
+    {
+        // Two clickable mirrors; the mouse rests on the first.
+        Play.ContinueWith(0, 0, 4, 0, 3, 5, 105, 9, 10, 105);
+        Play.Lines("tile 3 5", "wait 0.1");
+
+        Play.Lines("press HorizontalK", "axis HorizontalK 1", "wait 0.1", "release HorizontalK", "axis HorizontalK 0", "wait 0.1");
+        Play.Lines("press ClickK", "wait 0.1", "release ClickK", "wait 0.1");
+        Assert.Equal(105, GlobalVariables.GetTileAt(3, 5));
+        Assert.Equal(106, GlobalVariables.GetTileAt(9, 10));
+        Assert.Empty(Engine.Exceptions);
+    }
 }
