@@ -37,11 +37,6 @@ namespace UnityEngine
         {
             get { return sampleRate; }
         }
-
-        public float length
-        {
-            get { return sampleRate == 0 ? 0 : (float)sampleCount / sampleRate; }
-        }
     }
 
     public class AudioSource : Behaviour, ITicking
@@ -50,8 +45,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool playOnAwake;
-        public bool mute;
         private bool playing, paused;
         private double position;
 
@@ -99,11 +92,6 @@ namespace UnityEngine
         }
 
         public void PlayOneShot(AudioClip oneShot)
-        {
-            OneShots.Add(oneShot);
-        }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
             OneShots.Add(oneShot);
         }

@@ -422,7 +422,6 @@ namespace UnityEngine
     {
         private readonly MonoBehaviour owner;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        private readonly IEnumerator routine;
         private object waitingOn;
         private float resumeAt;
         private int yieldFrame;
@@ -431,13 +430,7 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
-        }
-
-        internal bool Runs(IEnumerator r)
-        {
-            return ReferenceEquals(routine, r);
         }
 
         internal void Stop()
@@ -555,10 +548,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     public static class Time
     {
         public static float time { get; private set; }
@@ -662,11 +651,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Write("Error: " + message);
-        }
-
-        public static void LogException(Exception exception)
-        {
-            Write("Exception: " + exception);
         }
 
         private static void Write(object message)

@@ -85,11 +85,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -151,7 +146,6 @@ namespace UnityEngine
         private Transform ownTransform;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object")
         {
@@ -252,20 +246,9 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(type.IsInstanceOfType);
-        }
-
         public T[] GetComponents<T>()
         {
             return components.OfType<T>().ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -288,19 +271,9 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         public static GameObject Find(string name)
         {
             return Engine.LiveObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-        }
-
-        public static GameObject FindWithTag(string value)
-        {
-            return Engine.LiveObjects().FirstOrDefault(go => go.tag == value && go.activeInHierarchy);
         }
     }
 
@@ -345,29 +318,14 @@ namespace UnityEngine
             return owner.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return owner.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return owner.GetComponents<T>();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return owner.GetComponentInChildren<T>();
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return owner.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public bool CompareTag(string value)
-        {
-            return owner.tag == value;
         }
     }
 
@@ -425,39 +383,12 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.ToArray())
-            {
-                if (co.Runs(routine))
-                {
-                    co.Stop();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
                 co.Stop();
             }
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time));
-        }
-
-        private IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.Send(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
@@ -471,11 +402,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
     {
     }
 
@@ -566,7 +492,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(source.name);
             copy.tag = source.tag;
-            copy.layer = source.layer;
             if (!source.activeSelf)
             {
                 copy.SetActive(false);

@@ -41,22 +41,12 @@ namespace UnityEngine
             pixels = new Color32[width * height];
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return pixels[y * width + x];
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             if (x >= 0 && y >= 0 && x < width && y < height)
             {
                 pixels[y * width + x] = color;
             }
-        }
-
-        public Color32[] GetPixels32()
-        {
-            return (Color32[])pixels.Clone();
         }
 
         public void SetPixels32(Color32[] colors)
@@ -137,11 +127,6 @@ namespace UnityEngine
         {
             return floats.TryGetValue(property, out float f) ? f : 0f;
         }
-
-        public bool HasProperty(string property)
-        {
-            return colors.ContainsKey(property) || floats.ContainsKey(property);
-        }
     }
 
     public sealed class MaterialPropertyBlock
@@ -152,10 +137,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { values[name] = value; }
         public void SetVector(string name, Vector4 value) { values[name] = value; }
         public void SetTexture(string name, Texture value) { values[name] = value; }
-        public float GetFloat(string name) { return values.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-        public Color GetColor(string name) { return values.TryGetValue(name, out object v) && v is Color c ? c : Color.clear; }
-        public bool isEmpty { get { return values.Count == 0; } }
-        public void Clear() { values.Clear(); }
 
         internal MaterialPropertyBlock Copy()
         {
@@ -195,24 +176,9 @@ namespace UnityEngine
             }
         }
 
-        public Material[] materials
-        {
-            get { return new Material[] { material }; }
-        }
-
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
             block = properties == null ? null : properties.Copy();
-        }
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.Clear();
-        }
-
-        public bool HasPropertyBlock()
-        {
-            return block != null && !block.isEmpty;
         }
 
         public MaterialPropertyBlock PropertyBlock
@@ -233,17 +199,6 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public float startWidth = 1f, endWidth = 1f, time = 5f;
-        public Color startColor = Color.white, endColor = Color.white;
-        public bool emitting = true;
-
-        public void Clear()
-        {
-        }
-    }
-
-    public class LineRenderer : Renderer
-    {
         public float startWidth = 1f, endWidth = 1f;
         public Color startColor = Color.white, endColor = Color.white;
     }
@@ -253,7 +208,6 @@ namespace UnityEngine
         public Vector3[] vertices = new Vector3[0];
         public int[] triangles = new int[0];
         public Vector3[] normals = new Vector3[0];
-        public Vector2[] uv = new Vector2[0];
 
         public void RecalculateNormals()
         {
@@ -262,17 +216,6 @@ namespace UnityEngine
             {
                 normals[i] = Vector3.back;
             }
-        }
-
-        public void RecalculateBounds()
-        {
-        }
-
-        public void Clear()
-        {
-            vertices = new Vector3[0];
-            triangles = new int[0];
-            normals = new Vector3[0];
         }
     }
 
@@ -338,11 +281,6 @@ namespace UnityEngine
             get { return Screen.height; }
         }
 
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
         private float UnitsPerPixel
         {
             get { return 2f * orthographicSize / Screen.height; }
@@ -379,7 +317,6 @@ namespace UnityEngine
         public bool loop = true;
         public bool prewarm;
         public float startDelay;
-        public bool playOnAwake = true;
         public ParticleSystemStopAction stopAction;
         private bool playing;
         private float playedFor;
@@ -420,11 +357,6 @@ namespace UnityEngine
             get { return new MainModule(this); }
         }
 
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
-
         public bool isEmitting
         {
             get { return playing && playedFor >= startDelay && (loop || playedFor < startDelay + duration); }
@@ -434,12 +366,6 @@ namespace UnityEngine
         {
             playing = true;
             playedFor = 0f;
-        }
-
-        public void Stop()
-        {
-            playing = false;
-            Finished();
         }
 
         void ITicking.Tick(float deltaTime)

@@ -158,21 +158,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 local = localRotation * Vector3.Scale(localScale, point) + localPosition;
@@ -189,16 +174,6 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers.x, eulers.y, eulers.z);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
         }
     }
 }
