@@ -20,9 +20,6 @@ public static class MainScene
     /// <summary>Flag sprites by language code, in flag order; their names become validLanguages.</summary>
     private static readonly string[] FlagCodes = { "GB", "FR", "DE", "ES", "IT", "JP", "KR", "CN", "CN-TW", "RU", "UA", "BG", "GR", "TH", "AE" };
 
-    /// <summary>The labels SettingsController looks up, each as "SETTINGS." + key.</summary>
-    private static readonly string[] SettingsKeys = { "QUALITY", "EFFECTS", "GLITCH", "SHAKE", "VOLUMES", "CONTRAST", "BLOOM", "FLASH", "VIDEO", "DISTORTION", "SURROUND", "INPUT", "CLICK1", "CLICK2", "DRAG1", "DRAG2", "MORE" };
-
     /// <summary>The length of each music clip: four minutes, so the beat clock has a position to read.</summary>
     private const float MusicSeconds = 240f;
 
@@ -188,7 +185,7 @@ public static class MainScene
         settings.Texts = Many(17, i => i == 13 || i == 14 ? null : Text(i < 6 || i == 15 ? settings.Root : page2.Root, "Text" + i));
         (settings.Texts[13], settings.Texts[14]) = (explain.dblClickText, explain.dragText);
         settings.Backgrounds = Many(13, i => QuadObject(settings.Texts[i].transform.parent.gameObject, "Background" + i));
-        settings.LanguageFile = new TextAsset(LanguageJson());
+        settings.LanguageFile = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Languages.json")));
         (settings.TMPBasic, settings.TMPSimpleChinese, settings.TMPJapanese, settings.TMPKorean) = (Font("Basic"), Font("SimpleChinese"), Font("Japanese"), Font("Korean"));
         (settings.TMPThai, settings.TMPArabic, settings.TMPMixedCaps) = (Font("Thai"), Font("Arabic"), Font("MixedCaps"));
         return settings;
@@ -347,17 +344,6 @@ public static class MainScene
     /// The language file copied beside the program from src/Languages.json; while that file does
     /// not exist, a GB-only stand-in holding the seventeen settings labels.
     /// </summary>
-    private static string LanguageJson()
-    {
-        string path = Path.Combine(AppContext.BaseDirectory, "Languages.json");
-        if (File.Exists(path))
-        {
-            return File.ReadAllText(path);
-        }
-        string translations = string.Join(", ", SettingsKeys.Select(key => "{ \"loc\": \"SETTINGS." + key + "\", \"textString\": \"" + key + "\" }"));
-        return "{ \"language\": [ { \"lang\": \"GB\", \"translations\": [ " + translations + " ] } ] }";
-    }
-
     //================ PARTS: the repeated patterns of the scene and its prefabs
 
     /// <summary>An empty child (a root when parent is null), at its parent's origin.</summary>

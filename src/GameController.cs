@@ -54,6 +54,8 @@ public class GameController : MonoBehaviour
     public float BPM = 120f;
     public int beatsPerBar = 4;
     public float screenChangeTime = 1f;
+    // Distortion while fast-forwarding, as after an undo.
+    public float fastForwardDistortion = 0.003f;
 
     //The first screen of a new game
     public int startScreenX = 3;
@@ -90,8 +92,6 @@ public class GameController : MonoBehaviour
     private bool pauseHeld;
     private bool pauseIconShown, timeIconsShown;
     private bool fastForwarding;
-    // Distortion while fast-forwarding, as after an undo.
-    public float fastForwardDistortion = 0.003f;
 
     private static readonly int[] SurroundAmounts = new int[] { 8, 4, 1 };
 
