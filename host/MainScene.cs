@@ -89,7 +89,8 @@ public static class MainScene
         game.PausePiece = MainPrefabs.Tile("PausePiece");
         game.PulsePiece = MainPrefabs.PulsePiece();
         game.HintShotPiece = MainPrefabs.HintShotPiece();
-        game.SaveIconPiece = MainPrefabs.SaveIconPiece();
+        // The save icon comes up beside the icons along the top.
+        game.SaveIconPiece = Place(MainPrefabs.SaveIconPiece(), 8, 8.5f, 5);
     }
 
     /// <summary>The materials the scene's fields point at among the project's assets.</summary>

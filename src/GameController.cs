@@ -357,6 +357,10 @@ public class GameController : MonoBehaviour
         GlobalVariables.powerNodesActive = lsh.NodesActivated;
         GlobalVariables.HJEMActive = lsh.HJEMActivated;
         GlobalVariables.TreesEnabled = lsh.TreesEnabled;
+        for (int i = 0; i < lsh.TreesEnabled.Length; i++)
+        {
+            GlobalVariables.SetTreeIndicator(i, lsh.TreesEnabled[i]);
+        }
         GlobalVariables.UpdateWhiteBatteryColour();
         audioController.SetSoundLevel(lsh.SoundLevel, false);
         settingsController.SetBloomTo(lsh.BloomLevel);
@@ -486,9 +490,9 @@ public class GameController : MonoBehaviour
     /// Enables a screen and its surround, fades its pieces in, marks it visited and makes it the
     /// slot's screen.
     /// </summary>
-    void EnterScreen(int screenX, int screenY)
+    void EnterScreen(int screenX, int screenY, int fromX = 0, int fromY = 0)
     {
-        EnableScreen(screenX, screenY, true);
+        EnableScreen(screenX, screenY, true, fromX, fromY);
         GlobalVariables.FadeInAllPiecesAtScreen(screenX, screenY);
         GlobalVariables.SetVisitedAt(screenX, screenY);
 
@@ -502,18 +506,23 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Fades the screen's pieces out while they are still active, then disables it and its
-    /// surround.
+    /// Disables the screen and its surround, all but the tiles the next screen's area covers too.
     /// </summary>
-    void LeaveScreen(int screenX, int screenY)
+    void LeaveScreen(int screenX, int screenY, int toX, int toY)
     {
-        GlobalVariables.FadeOutAllPiecesAtScreen(screenX, screenY);
-        EnableScreen(screenX, screenY, false);
+        EnableScreen(screenX, screenY, false, toX, toY);
     }
 
-    void EnableScreen(int screenX, int screenY, bool enabled)
+    /// <summary>
+    /// Toward a neighbouring screen, the tiles both screens' areas cover are left as they are, so
+    /// the pieces there carry on; toward any other screen, or none, the whole area is set.
+    /// </summary>
+    void EnableScreen(int screenX, int screenY, bool enabled, int towardX = 0, int towardY = 0)
     {
-        GlobalVariables.EnableInteractablesAtScreen(screenX, screenY, enabled, false, GlobalVariables.EnableXSurroundAmount, GlobalVariables.EnableYSurroundAmount);
+        bool neighbour = (towardX * towardX) + (towardY * towardY) == 1;
+        int xSurround = GlobalVariables.EnableXSurroundAmount, ySurround = GlobalVariables.EnableYSurroundAmount;
+        GlobalVariables.EnableInteractablesAtScreen(screenX, screenY, enabled, false, xSurround, ySurround,
+            neighbour ? -towardX * (1 + (2 * xSurround)) : 0, neighbour ? -towardY * (1 + (2 * ySurround)) : 0);
     }
 
     Vector3 GetScreenCentre(int screenX, int screenY)
@@ -536,8 +545,8 @@ public class GameController : MonoBehaviour
         DeactivateFastForward(false);
 
         audioController.PlayCameraNoise();
-        LeaveScreen(oldX, oldY);
-        EnterScreen(newX, newY);
+        LeaveScreen(oldX, oldY, newX - oldX, newY - oldY);
+        EnterScreen(newX, newY, oldX - newX, oldY - newY);
         PlatformAPIController.UpdateZone(newZone);
         if (zoneChange)
         {
@@ -580,7 +589,7 @@ public class GameController : MonoBehaviour
         }
         hintIcon.CheckHintStatus(true);
         SaveGame(true);
-        Instantiate(SaveIconPiece).GetComponent<SaveIconController>().StartFade(0f, 0.5f);
+        Instantiate(SaveIconPiece, pauseIcon.transform.parent).GetComponent<SaveIconController>().StartFade(0f, 0.5f);
         screenChanging = false;
     }
 
@@ -1628,6 +1637,9 @@ public class GameController : MonoBehaviour
         settingsController.gameObject.SetActive(false);
         state = State.PLAYING;
         GlobalVariables.PauseMenuOpen = false;
+        // The main music plays on under the pause; the beat goes on from where the pause stopped it.
+        audioController.GetTimeIntervalSinceLastCheck();
+        ShowNodeStates();
         audioController.PauseAllAudio(false);
         if (audioController.introMusicOn)
         {
@@ -1642,6 +1654,27 @@ public class GameController : MonoBehaviour
 
         GlobalVariables.SetAudioLevelsInSaveStates();
         GlobalVariables.SaveLevelStates();
+    }
+
+    /// <summary>
+    /// Node doors and node status pieces read their node when enabled, so those on the screen are
+    /// enabled again to show a node that fired in the cut-scene before this pause.
+    /// </summary>
+    void ShowNodeStates()
+    {
+        GlobalVariables.RectIntSolas bounds = GlobalVariables.ScreenBounds;
+        for (int y = bounds.y1; y <= bounds.y2; y++)
+        {
+            for (int x = bounds.x1; x <= bounds.x2; x++)
+            {
+                InteractableController ic = GlobalVariables.GetInteractableControllerAt(x, y);
+                if (ic is NodeDoorController || ic is NodeStatusController)
+                {
+                    ic.gameObject.SetActive(false);
+                    ic.gameObject.SetActive(true);
+                }
+            }
+        }
     }
 
     /// <summary>

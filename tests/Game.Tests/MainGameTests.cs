@@ -163,6 +163,35 @@ public class MainGameTests
     }
 
     [Fact]
+    public void AfterAPauseTheBeatGoesOnFromWhereItStopped()
+    {
+        // The mirror turns the line toward the receiver at (84,218) just before the pause.
+        Play.Continue(5, 15, 4);
+        Play.ClickTile(81, 218);
+        Play.Lines("press PauseK", "wait 0.05", "release PauseK", "wait 3", "cell 5 7");
+        Play.Click();
+
+        // Resumed, the line has come at most one beat on, not the pause's six.
+        Assert.False(GlobalVariables.PauseMenuOpen);
+        Assert.Equal(0, GlobalVariables.GetPulseAt(83, 218));
+    }
+
+    [Fact]
+    public void AContinuedSlotShowsItsFinishedBranchesOnTheTreeIndicator()
+    {
+        Play.Start();
+        LevelStateHolder slot = GlobalVariables.GetLevelState(0);
+        (slot.CurrentlyUsed, slot.CurrScreenX, slot.CurrScreenY, slot.CurrentGamePhase) = (true, 5, 15, 4);
+        slot.TreesEnabled = new[] { true, true, false };
+        Play.ChooseSlot(0);
+
+        Transform indicator = GlobalVariables.TreeIndicator.transform;
+        Assert.True(indicator.GetChild(0).gameObject.activeSelf);
+        Assert.True(indicator.GetChild(1).gameObject.activeSelf);
+        Assert.False(indicator.GetChild(2).gameObject.activeSelf);
+    }
+
+    [Fact]
     public void TheHintIconFiresAShotOntoTheHintedTileThenCoolsDown()
     {
         Play.Continue(7, 15, 4);
