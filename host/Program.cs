@@ -30,8 +30,8 @@ public static class Program
     /// <summary>
     /// One typed line: press NAME, release NAME, axis NAME VALUE, mouse X Y (screen pixels),
     /// tile X Y (the mouse onto a world tile), cell X Y (onto a cell of the page in view), wait
-    /// SECONDS, overlay on|off (the Steam overlay), look, quit. Blank lines and # comments are
-    /// skipped.
+    /// SECONDS, overlay on|off (the Steam overlay), look, close (the browser page closing), quit.
+    /// Blank lines and # comments are skipped.
     /// </summary>
     public static bool Command(string line)
     {
@@ -74,10 +74,14 @@ public static class Program
                 case "look":
                     Console.Out.Write(Look.Screen());
                     break;
+                case "close":
+                    // What the page's script does as the page closes: OnClose on that object.
+                    GameObject.Find("OnCloseListener")?.GetComponent<OnCloseListener>().OnClose();
+                    return false;
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("? words: press, release, axis, mouse, tile, cell, wait, overlay, look, quit");
+                    Console.Out.WriteLine("? words: press, release, axis, mouse, tile, cell, wait, overlay, look, close, quit");
                     break;
             }
         }
