@@ -665,7 +665,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        private static string dataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+        private static string dataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Game");
 
         /// <summary>The save folder; it exists whenever it is asked for, as the player makes it.</summary>
         public static string persistentDataPath
