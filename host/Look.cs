@@ -82,10 +82,6 @@ public static class Look
     }
 
     /// <summary>
-    /// The ring: every block by side and ring, the colour number of a moving block, '#' for a
-    /// landed one.
-    /// </summary>
-    /// <summary>
     /// A 15 x 15 page in view, its cells as the "cell X Y" word counts them.
     /// </summary>
     private static string Page(string title, Func<int, int, int> tile)
@@ -109,6 +105,10 @@ public static class Look
         return sb.ToString();
     }
 
+    /// <summary>
+    /// The ring: every block by side and ring, the colour number of a moving block, '#' for a
+    /// landed one.
+    /// </summary>
     private static string Ring()
     {
         int sides = HJEMGlobalVariables.NUM_SIDES, rings = HJEMGlobalVariables.NUM_RINGS;

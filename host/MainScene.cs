@@ -340,10 +340,6 @@ public static class MainScene
         return profile;
     }
 
-    /// <summary>
-    /// The language file copied beside the program from src/Languages.json; while that file does
-    /// not exist, a GB-only stand-in holding the seventeen settings labels.
-    /// </summary>
     //================ PARTS: the repeated patterns of the scene and its prefabs
 
     /// <summary>An empty child (a root when parent is null), at its parent's origin.</summary>
