@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -20,7 +23,9 @@ public static class Look
         SettingsController settings = game.settingsController;
         if (game.MenuRoot.activeSelf)
         {
-            return Page("slot menu: 1-3 play the red, green, blue slot; 4-6 delete it; 7-9 its mini game", GlobalVariables.GetMenuTileAt);
+            // Only the cells whose piece shows: a slot's delete and mini game pieces hide while it has none.
+            return Page("slot menu: 1-3 play the red, green, blue slot; 4-6 delete it; 7-9 its mini game",
+                (x, y) => game.MenuRoot.transform.Cast<Transform>().Any(p => p.gameObject.activeInHierarchy && p.localPosition == new Vector3(x - 7, 7 - y, 0)) ? GlobalVariables.GetMenuTileAt(x, y) : 0);
         }
         if (game.PauseRoot.activeSelf)
         {
@@ -78,6 +83,11 @@ public static class Look
                 sb.AppendLine("receiver " + er.X + "," + er.Y + " power " + er.CurrentPower + "/" + er.MaxPower + (er.Unlocked ? " unlocked" : ""));
             }
         }
+        // The HUD as its controllers set it.
+        MapCoordinatesController coordinates = UnityEngine.Object.FindObjectOfType<MapCoordinatesController>();
+        UaireadairController clock = UnityEngine.Object.FindObjectOfType<UaireadairController>();
+        sb.AppendLine("HUD: coordinates " + Glyphs(coordinates.ColourGlyphsTopLevel) + ", bar clock " + Glyphs(clock.ColourGlyphsTopLevel) + " " + Lit(clock.SuperGlyphs, "***")
+            + " (BarsTaken " + GlobalVariables.BarsTaken + "), trees " + Lit(game.treeIndicator.transform.Cast<Transform>().Select(t => t.gameObject), "RGB"));
         return sb.ToString();
     }
 
@@ -124,7 +134,7 @@ public static class Look
             }
         }
         StringBuilder sb = new StringBuilder();
-        sb.AppendLine("HJEM ring: side by ring, a digit per moving block (its colour), # landed; score " + HJEMGlobalVariables.SCORE);
+        sb.AppendLine("HJEM scene " + SceneManager.GetActiveScene().buildIndex + ", ring: side by ring, a digit per moving block (its colour), # landed; score " + HJEMGlobalVariables.SCORE);
         for (int ring = rings - 1; ring >= 0; ring--)
         {
             sb.Append(ring.ToString().PadLeft(3) + " ");
@@ -135,5 +145,17 @@ public static class Look
             sb.AppendLine();
         }
         return sb.ToString();
+    }
+
+    /// <summary>Colour glyphs as they show: each one's letter for its lit red, green and blue parts, '.' for void.</summary>
+    private static string Glyphs(GameObject[] glyphs)
+    {
+        return string.Concat(glyphs.Select(g => colourLetters[Enumerable.Range(0, 3).Sum(i => g.transform.GetChild(i).gameObject.activeInHierarchy ? 1 << i : 0)]));
+    }
+
+    /// <summary>Parts as they show: each one's letter where it is lit, '.' where not.</summary>
+    private static string Lit(IEnumerable<GameObject> parts, string letters)
+    {
+        return string.Concat(parts.Select((part, i) => part.activeInHierarchy ? letters[i] : '.'));
     }
 }
