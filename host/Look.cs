@@ -29,7 +29,7 @@ public static class Look
         }
         if (game.PauseRoot.activeSelf)
         {
-            return Page("pause: 1 resume, 2 settings", GlobalVariables.GetPauseTileAt);
+            return Page("pause: 1 resume, 2 settings", GlobalVariables.GetPauseTileAt) + Map(game);
         }
         if (settings.gameObject.activeSelf && settings.FlagScreen.activeSelf)
         {
@@ -109,6 +109,35 @@ public static class Look
             {
                 int code = tile(x, y);
                 sb.Append((code == 0 ? "." : code.ToString()).PadLeft(4));
+            }
+            sb.AppendLine();
+        }
+        return sb.ToString();
+    }
+
+    /// <summary>
+    /// The pause screen's world map as it shows: each screen masked (#) or not (.), N where a
+    /// node's mark shows, @ under the pointer.
+    /// </summary>
+    private static string Map(GameController game)
+    {
+        MapPointerController pointer = game.PauseRoot.GetComponentsInChildren<MapPointerController>()[0];
+        Texture2D mask = (Texture2D)pointer.transform.parent.Find("Mask").GetComponent<MeshRenderer>().material.mainTexture;
+        Func<int, int, bool> black = (x, y) => mask.GetPixel(x, GlobalVariables.tileHeight - 1 - y).a > 0.5f;
+        int step = GlobalVariables.tileWidthForScreenCalc;
+        Vector3 at = pointer.transform.localPosition;
+        int pointerX = Mathf.FloorToInt((at.x + 0.5f) * GlobalVariables.tileWidth) / step, pointerY = Mathf.FloorToInt((0.5f - at.y) * GlobalVariables.tileHeight) / step;
+        StringBuilder sb = new StringBuilder("world map (map X Y points at a screen): # masked, . visited, N a node's mark, @ the pointer\n");
+        for (int y = 0; y < GlobalVariables.numScreensY; y++)
+        {
+            for (int x = 0; x < GlobalVariables.numScreensX; x++)
+            {
+                char c = black((x * step) + 7, (y * step) + 7) ? '#' : '.';
+                if (c == '.' && GlobalVariables.powerNodeLocations.Any(n => n.x / step == x && n.y / step == y && black(n.x, n.y)))
+                {
+                    c = 'N';
+                }
+                sb.Append(' ').Append(x == pointerX && y == pointerY ? '@' : c);
             }
             sb.AppendLine();
         }

@@ -99,6 +99,23 @@ public static class MainPrefabs
         });
     }
 
+    /// <summary>
+    /// The world map of the pause screen, seven cells square above its buttons: the world's
+    /// picture (blank here), the slot's mask over it and the pulsing pointer.
+    /// </summary>
+    public static GameObject WorldMapPiece()
+    {
+        return Prefab<MeshRenderer>("WorldMapPiece", (go, picture) =>
+        {
+            go.AddComponent<MeshFilter>();
+            go.transform.localScale = new Vector3(7, 7, 1);
+            Place(go, 0, 4, 0);
+            Place(QuadObject(go, "Mask"), 0, 0, -0.1f);
+            MapPointerController pointer = Node(go, "MapPointer").AddComponent<MapPointerController>();
+            pointer.PointerObject = QuadObject(pointer.gameObject, "Pointer");
+        });
+    }
+
     public static GameObject SaveIconPiece()
     {
         return Prefab<SaveIconController>("SaveIconPiece", (go, save) =>

@@ -90,6 +90,7 @@ public static class MainScene
         game.PulsePiece = MainPrefabs.PulsePiece();
         game.HintShotPiece = MainPrefabs.HintShotPiece();
         // The save icon comes up beside the icons along the top.
+        game.WorldMapPiece = MainPrefabs.WorldMapPiece();
         game.SaveIconPiece = Place(MainPrefabs.SaveIconPiece(), 8, 8.5f, 5);
     }
 

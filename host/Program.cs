@@ -64,6 +64,11 @@ public static class Program
                     Vector3 centre = Camera.main.transform.position;
                     Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(centre.x + Number(words[1]) - 7, centre.y + 7 - Number(words[2]), 0));
                     break;
+                case "map":
+                    // A screen of the world map on the pause screen.
+                    Transform map = GlobalVariables.GC.PauseRoot.GetComponentsInChildren<MapPointerController>()[0].transform.parent;
+                    Input.mousePosition = Camera.main.WorldToScreenPoint(map.TransformPoint(GlobalVariables.GC.MapPosition((int)Number(words[1]), (int)Number(words[2]))));
+                    break;
                 case "wait":
                     Engine.Run(Number(words[1]));
                     break;
@@ -81,7 +86,7 @@ public static class Program
                 case "quit":
                     return false;
                 default:
-                    Console.Out.WriteLine("? words: press, release, axis, mouse, tile, cell, wait, overlay, look, close, quit");
+                    Console.Out.WriteLine("? words: press, release, axis, mouse, tile, cell, map, wait, overlay, look, close, quit");
                     break;
             }
         }

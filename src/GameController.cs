@@ -49,6 +49,10 @@ public class GameController : MonoBehaviour
     public GameObject PulsePiece;
     public GameObject HintShotPiece;
     public GameObject SaveIconPiece;
+    // The slot's map on the pause screen: the world's picture, its mask (the slot's map texture)
+    // and the map pointer.
+    public GameObject WorldMapPiece;
+    GameObject worldMap;
 
     //================ BEAT
     public float BPM = 120f;
@@ -494,7 +498,6 @@ public class GameController : MonoBehaviour
     {
         EnableScreen(screenX, screenY, true, fromX, fromY);
         GlobalVariables.FadeInAllPiecesAtScreen(screenX, screenY);
-        GlobalVariables.SetVisitedAt(screenX, screenY);
 
         int x1 = screenX * GlobalVariables.tileWidthForScreenCalc;
         int y1 = screenY * GlobalVariables.tileHeightforScreenCalc;
@@ -502,6 +505,8 @@ public class GameController : MonoBehaviour
         // Pieces can't be put down on the border tiles the screen shares with its neighbours.
         GlobalVariables.SetBounds(new GlobalVariables.RectIntSolas(x1 + 1, y1 + 1, x1 + GlobalVariables.tileWidthForScreenCalc - 1, y1 + GlobalVariables.tileHeightforScreenCalc - 1));
         GlobalVariables.SetCurrentScreen(screenX, screenY);
+        // After SetCurrentScreen, so a new game's slot is there to unmask the screen on its map.
+        GlobalVariables.SetVisitedAt(screenX, screenY);
         GlobalVariables.ChangeZoneColour(screenX, screenY);
     }
 
@@ -532,9 +537,10 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Moves the camera one screen toward the target; the music changes through the gate when the
-    /// zone does, and the slot is saved on arrival.
+    /// zone does, and the slot is saved on arrival. Via the map, from the pause screen, the map's
+    /// shot flies to the screen while its zone's pause music fades in, and the game stays paused.
     /// </summary>
-    IEnumerator ChangeScreen()
+    IEnumerator ChangeScreen(bool viaMap = false)
     {
         screenChanging = true;
         int oldX = GlobalVariables.currentScreenX, oldY = GlobalVariables.currentScreenY;
@@ -544,11 +550,19 @@ public class GameController : MonoBehaviour
         bool zoneChange = oldZone != newZone;
         DeactivateFastForward(false);
 
-        audioController.PlayCameraNoise();
+        if (viaMap)
+        {
+            audioController.PlayWorldMapFire();
+            audioController.SetUpForZoneChangeViaMap(newZone);
+        }
+        else
+        {
+            audioController.PlayCameraNoise();
+        }
         LeaveScreen(oldX, oldY, newX - oldX, newY - oldY);
         EnterScreen(newX, newY, oldX - newX, oldY - newY);
         PlatformAPIController.UpdateZone(newZone);
-        if (zoneChange)
+        if (zoneChange && !viaMap)
         {
             audioController.SetUpForZoneChangeViaGate(newZone);
         }
@@ -561,7 +575,13 @@ public class GameController : MonoBehaviour
             timeTaken += Time.deltaTime;
             float percent = Mathf.Min(1f, timeTaken / screenChangeTime);
             GlobalVariables.BaseCameraPositon = Vector3.Lerp(from, to, Easing.easeInOutCubic(percent));
-            if (zoneChange)
+            if (viaMap)
+            {
+                // The main layer carries the new zone's pause music in over the old.
+                audioController.CrossFadeMusicVolumes(percent);
+                PointMapAt(Vector3.Lerp(MapPosition(oldX, oldY), MapPosition(newX, newY), Easing.easeInOutCubic(percent)));
+            }
+            else if (zoneChange)
             {
                 // The pause layer carries the new zone's music until the gate is finalised.
                 audioController.CrossFadeMusicVolumes(1f - percent);
@@ -572,7 +592,14 @@ public class GameController : MonoBehaviour
 
         GlobalVariables.currentScreenX = newX;
         GlobalVariables.currentScreenY = newY;
-        if (zoneChange)
+        if (viaMap)
+        {
+            audioController.PlayWorldMapHit();
+            audioController.FinaliseZoneChangeViaMap(newZone);
+            // Still paused: the pause layer, now the new zone's, is the one heard.
+            audioController.CrossFadeMusicVolumes(0f);
+        }
+        else if (zoneChange)
         {
             audioController.FinaliseZoneChangeViaGate(newZone);
         }
@@ -1331,7 +1358,17 @@ public class GameController : MonoBehaviour
         }
         if (PauseRoot.activeSelf)
         {
-            if (GetPageTile(PauseRoot.transform, out int x, out int y))
+            if (GetMapScreen(out int screenX, out int screenY))
+            {
+                // Only screens already visited can be travelled to.
+                if (!screenChanging && GlobalVariables.GetVisitedAt(screenX, screenY) && (screenX != GlobalVariables.currentScreenX || screenY != GlobalVariables.currentScreenY))
+                {
+                    GlobalVariables.targetScreenX = screenX;
+                    GlobalVariables.targetScreenY = screenY;
+                    StartCoroutine(ChangeScreen(true));
+                }
+            }
+            else if (GetPageTile(PauseRoot.transform, out int x, out int y))
             {
                 int tile = GlobalVariables.GetPauseTileAt(x, y);
                 if (tile == 1)
@@ -1622,6 +1659,39 @@ public class GameController : MonoBehaviour
                 }
             }
         }
+        worldMap = Instantiate(WorldMapPiece, PauseRoot.transform);
+        worldMap.transform.Find("Mask").GetComponent<MeshRenderer>().material.mainTexture = GlobalVariables.GetCurrentLevelState().MapTexture;
+        PointMapAt(MapPosition(GlobalVariables.currentScreenX, GlobalVariables.currentScreenY));
+    }
+
+    /// <summary>
+    /// The centre of a screen on the map, in the map's own units (-0.5 to 0.5, y up); the map has
+    /// a pixel a tile.
+    /// </summary>
+    public Vector3 MapPosition(int screenX, int screenY)
+    {
+        float x = ((screenX * GlobalVariables.tileWidthForScreenCalc) + 7.5f) / GlobalVariables.tileWidth;
+        float y = ((screenY * GlobalVariables.tileHeightforScreenCalc) + 7.5f) / GlobalVariables.tileHeight;
+        return new Vector3(x - 0.5f, 0.5f - y, 0);
+    }
+
+    void PointMapAt(Vector3 position)
+    {
+        if (worldMap != null)
+        {
+            worldMap.GetComponentsInChildren<MapPointerController>()[0].transform.localPosition = position;
+        }
+    }
+
+    /// <summary>
+    /// The screen under the cursor on the map, if it is over the map.
+    /// </summary>
+    bool GetMapScreen(out int screenX, out int screenY)
+    {
+        Vector3 onMap = worldMap.transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
+        screenX = Mathf.FloorToInt((onMap.x + 0.5f) * GlobalVariables.tileWidth) / GlobalVariables.tileWidthForScreenCalc;
+        screenY = Mathf.FloorToInt((0.5f - onMap.y) * GlobalVariables.tileHeight) / GlobalVariables.tileHeightforScreenCalc;
+        return Mathf.Abs(onMap.x) < 0.5f && Mathf.Abs(onMap.y) < 0.5f;
     }
 
     /// <summary>

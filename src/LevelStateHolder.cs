@@ -89,7 +89,8 @@ public class LevelStateHolder
     [NonSerialized]
     private Texture2D mapTexture;
 
-    private Texture2D MapTexture
+    [IgnoreMember]
+    public Texture2D MapTexture
     {
         get
         {

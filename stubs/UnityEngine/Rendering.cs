@@ -54,6 +54,11 @@ namespace UnityEngine
             pixels = (Color32[])colors.Clone();
         }
 
+        public Color GetPixel(int x, int y)
+        {
+            return pixels[y * width + x];
+        }
+
         public void Apply()
         {
         }
@@ -87,6 +92,7 @@ namespace UnityEngine
         private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Shader shader;
+        public Texture mainTexture;
 
         public Material(Shader shader)
         {
@@ -97,6 +103,7 @@ namespace UnityEngine
         public Material(Material source)
         {
             shader = source.shader;
+            mainTexture = source.mainTexture;
             name = source.name;
             colors = new Dictionary<string, Color>(source.colors);
             floats = new Dictionary<string, float>(source.floats);

@@ -192,6 +192,36 @@ public class MainGameTests
     }
 
     [Fact]
+    public void TheMapOnThePauseScreenTravelsToVisitedScreensOnly()
+    {
+        Play.Start();
+        LevelStateHolder slot = GlobalVariables.GetLevelState(0);
+        (slot.CurrentlyUsed, slot.CurrScreenX, slot.CurrScreenY, slot.CurrentGamePhase) = (true, 4, 16, 4);
+        slot.VisitedScreens[(7 * GlobalVariables.numScreensX) + 8] = true;
+        Play.ChooseSlot(0);
+        Play.Lines("press PauseK", "wait 0.05", "release PauseK", "wait 0.5");
+
+        Play.Lines("map 9 7");
+        Play.Click();
+        Play.Lines("wait 2");
+        Assert.Equal((4, 16), (GlobalVariables.currentScreenX, GlobalVariables.currentScreenY));
+
+        // Screen (8,7) is in zone 2: its music comes in, and the game stays paused there.
+        Play.Lines("map 8 7");
+        Play.Click();
+        Play.Lines("wait 2");
+        Assert.Equal((8, 7), (GlobalVariables.currentScreenX, GlobalVariables.currentScreenY));
+        Assert.True(GlobalVariables.PauseMenuOpen);
+        AudioController audio = GlobalVariables.AC;
+        AudioSource[] layers = audio.GetComponents<AudioSource>();
+        Assert.Same(audio.PauseMusicClips[2], layers[0].clip);
+        Assert.Same(audio.MainMusicClips[2], layers[1].clip);
+        GlobalVariables.LoadLevelStates();
+        Assert.Equal(8, GlobalVariables.GetLevelState(0).CurrScreenX);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheHintIconFiresAShotOntoTheHintedTileThenCoolsDown()
     {
         Play.Continue(7, 15, 4);
