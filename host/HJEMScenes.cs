@@ -78,7 +78,8 @@ public static class HJEMScenes
         builder.soundEffects = Clips("RingBuilt", "RingsDone");
         // Colour 0 is the tutorial's filler; 1 to 3 are the colours that match.
         builder.pieceColours = new Color32[] { new Color32(90, 90, 90, 255), new Color32(255, 40, 40, 255), new Color32(40, 255, 40, 255), new Color32(40, 80, 255, 255) };
-        SetRings(builder);
+        // The look and size of the rings, held alike by the builder and the destroyer.
+        (builder.backgroundColour, builder.lineColour, builder.polygonMaterial, builder.numRings, builder.numSectors, builder.centreSize, builder.ringSize) = (backgroundColour, lineColour, NewMaterial("Unlit/Color"), NumRings, NumSectors, CentreSize, RingSize);
         builder.buildDelay = 0.5f;
         builder.buildDelay2 = 0.25f;
         builder.gapBetweenRings = 0.15f;
@@ -128,21 +129,9 @@ public static class HJEMScenes
         destroyer.TopBars = Bars("TopBar", new Vector3(-1.2f, 9.5f, 0), Vector3.right);
         destroyer.SideBars = Bars("SideBar", new Vector3(-17f, 1.2f, 0), Vector3.down);
         destroyer.soundEffects = Clips("RingGone", "BarsOn", "Distort");
-        SetRings(destroyer);
+        (destroyer.backgroundColour, destroyer.lineColour, destroyer.polygonMaterial, destroyer.numRings, destroyer.numSectors, destroyer.centreSize, destroyer.ringSize) = (backgroundColour, lineColour, NewMaterial("Unlit/Color"), NumRings, NumSectors, CentreSize, RingSize);
         destroyer.ringDestroyDelay = 1f;
         destroyer.ringDestroyGap = 0.3f;
-    }
-
-    /// <summary>The look and size of the rings, held alike by LevelBuilderController and LevelDestroyerController.</summary>
-    private static void SetRings(dynamic rings)
-    {
-        rings.backgroundColour = backgroundColour;
-        rings.lineColour = lineColour;
-        rings.polygonMaterial = NewMaterial("Unlit/Color");
-        rings.numRings = NumRings;
-        rings.numSectors = NumSectors;
-        rings.centreSize = CentreSize;
-        rings.ringSize = RingSize;
     }
 
     /// <summary>The orthographic main camera looking at the ring, with an AudioSource for the zooms.</summary>

@@ -338,7 +338,6 @@ public static class MainScene
         PostProcessProfile profile = Named(ScriptableObject.CreateInstance<PostProcessProfile>(), "MainProfile");
         profile.AddSettings<ChromaticAberration>().intensity.value = GlobalVariables.AberrationBase;
         profile.AddSettings<Bloom>().intensity.value = 1f;
-        profile.AddSettings<Grayscale>().blend.value = 0f;
         return profile;
     }
 

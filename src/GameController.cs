@@ -115,7 +115,6 @@ public class GameController : MonoBehaviour
 
         postProcessProfile.TryGetSettings(out GlobalVariables.AberrationSetting);
         postProcessProfile.TryGetSettings(out GlobalVariables.BloomSetting);
-        postProcessProfile.TryGetSettings(out GlobalVariables.GrayscaleSetting);
         GlobalVariables.SetQualitySettings(qualityAssets);
         // The mini game's last scene leaves its distortion behind.
         GlobalVariables.FastForwardAmount = 0f;

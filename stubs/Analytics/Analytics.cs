@@ -77,10 +77,7 @@ namespace UnityEngine.Analytics
 
         private static AnalyticsResult Record(string name, string subject, IDictionary<string, object> eventData)
         {
-            lock (Recorded)
-            {
-                Recorded.Add(new RecordedAnalyticsEvent(name, subject, eventData));
-            }
+            Recorded.Add(new RecordedAnalyticsEvent(name, subject, eventData));
             return AnalyticsResult.Ok;
         }
     }

@@ -34,7 +34,6 @@ namespace UnityEngine.Rendering.PostProcessing
     /// <summary>Where in the stack a custom effect runs.</summary>
     public enum PostProcessEvent
     {
-        BeforeTransparent,
         BeforeStack,
         AfterStack
     }
@@ -118,13 +117,6 @@ namespace UnityEngine.Rendering.PostProcessing
         /// <summary>Adds a new effect of type T with its default values; for the host building profiles.</summary>
         public T AddSettings<T>() where T : PostProcessEffectSettings, new()
         {
-            foreach (PostProcessEffectSettings s in settings)
-            {
-                if (s.GetType() == typeof(T))
-                {
-                    throw new InvalidOperationException("An effect of type " + typeof(T).Name + " is already in the profile.");
-                }
-            }
             T added = ScriptableObject.CreateInstance<T>();
             added.name = typeof(T).Name;
             settings.Add(added);
@@ -147,8 +139,8 @@ namespace UnityEngine.Rendering.PostProcessing
     /// <summary>Draws one effect using its settings.</summary>
     public abstract class PostProcessEffectRenderer<T> where T : PostProcessEffectSettings
     {
-        /// <summary>The effect being drawn. Settable so the host can pair a renderer with settings.</summary>
-        public T settings { get; set; }
+        /// <summary>The effect being drawn.</summary>
+        public T settings { get; }
 
         public abstract void Render(PostProcessRenderContext context);
     }

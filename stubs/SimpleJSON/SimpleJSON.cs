@@ -12,13 +12,13 @@ namespace SimpleJSON
     public static class JSON
     {
         /// <summary>Parses a JSON text. Throws FormatException, with the offset, on malformed input.</summary>
-        public static JSONNode Parse(string aJSON)
+        public static JSONNode Parse(string json)
         {
-            if (aJSON == null)
+            if (json == null)
             {
-                throw new ArgumentNullException(nameof(aJSON));
+                throw new ArgumentNullException(nameof(json));
             }
-            return new JSONParser(aJSON).ParseDocument();
+            return new JSONParser(json).ParseDocument();
         }
     }
 
@@ -26,7 +26,7 @@ namespace SimpleJSON
     public abstract class JSONNode
     {
         /// <summary>The member with this key; an empty node when there is none or this is not an object.</summary>
-        public virtual JSONNode this[string aKey]
+        public virtual JSONNode this[string key]
         {
             get { return new JSONMissing(); }
         }
@@ -49,9 +49,9 @@ namespace SimpleJSON
         private readonly List<string> keys = new List<string>();
         private readonly Dictionary<string, JSONNode> members = new Dictionary<string, JSONNode>();
 
-        public override JSONNode this[string aKey]
+        public override JSONNode this[string key]
         {
-            get { return aKey != null && members.TryGetValue(aKey, out JSONNode node) ? node : new JSONMissing(); }
+            get { return key != null && members.TryGetValue(key, out JSONNode node) ? node : new JSONMissing(); }
         }
 
         public override IEnumerator<JSONNode> GetEnumerator()
@@ -95,9 +95,9 @@ namespace SimpleJSON
     {
         private readonly string data;
 
-        public JSONString(string aData)
+        public JSONString(string value)
         {
-            data = aData ?? "";
+            data = value ?? "";
         }
 
         public override string Value
@@ -125,9 +125,9 @@ namespace SimpleJSON
     {
         private readonly bool data;
 
-        public JSONBool(bool aData)
+        public JSONBool(bool value)
         {
-            data = aData;
+            data = value;
         }
 
         public override string Value

@@ -3,6 +3,6 @@
 // platform counts as running.
 public static class SteamManager
 {
-    /// <summary>True: the stand-in Steam is always up. Settable so the host can act out Steam being down.</summary>
-    public static bool Initialized { get; set; } = true;
+    /// <summary>True: the stand-in Steam is always up.</summary>
+    public static bool Initialized { get; } = true;
 }

@@ -10,8 +10,7 @@ namespace Steamworks
 {
     public enum EResult
     {
-        k_EResultOK = 1,
-        k_EResultFail = 2
+        k_EResultOK = 1
     }
 
     public struct AppId_t
@@ -71,10 +70,6 @@ namespace Steamworks
 
         public static Callback<T> Create(DispatchDelegate func)
         {
-            if (func == null)
-            {
-                throw new ArgumentNullException(nameof(func));
-            }
             Callback<T> callback = new Callback<T>(func);
             registered.RemoveAll(old => old.func.Equals(func));
             registered.Add(callback);
@@ -100,15 +95,12 @@ namespace Steamworks
 
     public static class SteamFriends
     {
-        /// <summary>What GetPersonaName returns. Not a Steamworks member: a stand-in hook.</summary>
-        public static string PersonaName = "Player";
-
         /// <summary>The rich presence keys and values now set. Not a Steamworks member: the stand-in's record.</summary>
         public static readonly Dictionary<string, string> RichPresence = new Dictionary<string, string>();
 
         public static string GetPersonaName()
         {
-            return PersonaName;
+            return "Player";
         }
 
         /// <summary>Sets one key; an empty or null value removes it.</summary>
@@ -137,12 +129,9 @@ namespace Steamworks
 
     public static class SteamUtils
     {
-        /// <summary>What GetAppID returns. Not a Steamworks member: a stand-in hook.</summary>
-        public static AppId_t AppId = new AppId_t(480);
-
         public static AppId_t GetAppID()
         {
-            return AppId;
+            return new AppId_t(480);
         }
 
         /// <summary>
@@ -160,18 +149,11 @@ namespace Steamworks
         /// <summary>Every SetAchievement call, in order. Not a Steamworks member: the stand-in's record.</summary>
         public static readonly List<string> AchievementsSet = new List<string>();
 
-        /// <summary>How many times StoreStats was called. Not a Steamworks member: the stand-in's record.</summary>
-        public static int StoreStatsCount;
-
-        /// <summary>How many times RequestCurrentStats was called. Not a Steamworks member: the stand-in's record.</summary>
-        public static int RequestCurrentStatsCount;
-
         private static readonly List<string> unstored = new List<string>();
 
         /// <summary>Dispatches UserStatsReceived_t (k_EResultOK).</summary>
         public static bool RequestCurrentStats()
         {
-            RequestCurrentStatsCount++;
             Callback<UserStatsReceived_t>.Dispatch(new UserStatsReceived_t { m_eResult = EResult.k_EResultOK });
             return true;
         }
@@ -196,7 +178,6 @@ namespace Steamworks
         /// </summary>
         public static bool StoreStats()
         {
-            StoreStatsCount++;
             string[] stored = unstored.ToArray();
             unstored.Clear();
             foreach (string achievement in stored)

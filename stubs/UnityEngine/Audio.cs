@@ -7,10 +7,8 @@ namespace UnityEngine
 {
     public enum AudioDataLoadState
     {
-        Unloaded,
         Loading,
-        Loaded,
-        Failed
+        Loaded
     }
 
     public class AudioClip : Object

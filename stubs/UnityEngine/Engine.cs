@@ -552,10 +552,8 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale = 1f;
         internal static float levelLoadTime;
 
         public static float timeSinceLevelLoad
@@ -566,17 +564,15 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
-            deltaTime = step * timeScale;
+            deltaTime = step;
             time += deltaTime;
             realtimeSinceStartup += step;
         }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0f;
+            time = deltaTime = realtimeSinceStartup = levelLoadTime = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 
@@ -590,46 +586,28 @@ namespace UnityEngine
 
         public static bool GetButton(string buttonName)
         {
-            lock (buttons)
-            {
-                return buttons.TryGetValue(buttonName, out bool held) && held;
-            }
+            return buttons.TryGetValue(buttonName, out bool held) && held;
         }
 
         public static float GetAxis(string axisName)
         {
-            lock (axes)
-            {
-                return axes.TryGetValue(axisName, out float value) ? value : 0f;
-            }
+            return axes.TryGetValue(axisName, out float value) ? value : 0f;
         }
 
         public static void SetButton(string buttonName, bool held)
         {
-            lock (buttons)
-            {
-                buttons[buttonName] = held;
-            }
+            buttons[buttonName] = held;
         }
 
         public static void SetAxis(string axisName, float value)
         {
-            lock (axes)
-            {
-                axes[axisName] = value;
-            }
+            axes[axisName] = value;
         }
 
         internal static void Reset()
         {
-            lock (buttons)
-            {
-                buttons.Clear();
-            }
-            lock (axes)
-            {
-                axes.Clear();
-            }
+            buttons.Clear();
+            axes.Clear();
             mousePosition = Vector3.zero;
         }
     }
@@ -681,11 +659,9 @@ namespace UnityEngine
             }
         }
         public static bool runInBackground;
-        public static readonly List<string> OpenedURLs = new List<string>();
 
         public static void OpenURL(string url)
         {
-            OpenedURLs.Add(url);
             Debug.Log("OpenURL: " + url);
         }
     }

@@ -71,11 +71,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, null, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, position, rotation);
-        }
-
         public static void Destroy(Object obj, float t = 0f)
         {
             if (obj is null || obj.destroyed)
@@ -146,10 +141,6 @@ namespace UnityEngine
         private Transform ownTransform;
 
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -366,7 +357,7 @@ namespace UnityEngine
         {
             if (owner == null || !owner.Live)
             {
-                Debug.LogWarning("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                Debug.LogWarning("StartCoroutine on " + name + ", which is not active: nothing runs");
                 return null;
             }
             Coroutine co = new Coroutine(this, routine);
@@ -401,11 +392,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class HeaderAttribute : Attribute
     {
         public HeaderAttribute(string header)
@@ -431,7 +417,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Copies a GameObject hierarchy as Instantiate does: every component's inspector fields
-    /// (public or [SerializeField]) are copied, and references that point into the original
+    /// (the public ones) are copied, and references that point into the original
     /// hierarchy are pointed at the matching object of the copy.
     /// </summary>
     internal static class Cloner
@@ -440,7 +426,7 @@ namespace UnityEngine
         {
             if (original is null)
             {
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentException("Instantiate was handed no object");
             }
             if (!(original is GameObject) && !(original is Component))
             {
@@ -558,7 +544,7 @@ namespace UnityEngine
                         }
                         // The game's own scripts copy what the inspector holds; the stand-in's own
                         // types copy all their state.
-                        if (standIn || f.IsPublic || f.IsDefined(typeof(SerializeField)))
+                        if (standIn || f.IsPublic)
                         {
                             list.Add(f);
                         }

@@ -129,11 +129,6 @@ namespace UnityEngine
         {
             floats[property] = value;
         }
-
-        public float GetFloat(string property)
-        {
-            return floats.TryGetValue(property, out float f) ? f : 0f;
-        }
     }
 
     public sealed class MaterialPropertyBlock
@@ -186,11 +181,6 @@ namespace UnityEngine
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
             block = properties == null ? null : properties.Copy();
-        }
-
-        public MaterialPropertyBlock PropertyBlock
-        {
-            get { return block; }
         }
     }
 
@@ -313,9 +303,7 @@ namespace UnityEngine
     public enum ParticleSystemStopAction
     {
         None,
-        Disable,
-        Destroy,
-        Callback
+        Destroy
     }
 
     public class ParticleSystem : Component, ITicking
@@ -394,10 +382,6 @@ namespace UnityEngine
             if (stopAction == ParticleSystemStopAction.Destroy)
             {
                 Destroy(gameObject);
-            }
-            else if (stopAction == ParticleSystemStopAction.Disable)
-            {
-                gameObject.SetActive(false);
             }
         }
     }

@@ -8,7 +8,6 @@ namespace Vectrosity
 {
     public enum LineType
     {
-        Continuous,
         Discrete
     }
 
@@ -20,7 +19,6 @@ namespace Vectrosity
         public bool active = true;
         private readonly List<Vector3> points;
         private List<Color32> colors = new List<Color32>();
-        private int drawCount;
 
         public VectorLine(string name, List<Vector3> points, float width, LineType lineType)
         {
@@ -28,12 +26,6 @@ namespace Vectrosity
             this.points = points;
             lineWidth = width;
             this.lineType = lineType;
-        }
-
-        /// <summary>The point list given at construction (the caller's own list).</summary>
-        public List<Vector3> points3
-        {
-            get { return points; }
         }
 
         /// <summary>One colour per segment: a continuous line has a segment between each pair of neighbouring points, a discrete line one per pair of points.</summary>
@@ -44,19 +36,6 @@ namespace Vectrosity
 
         public void Draw3D()
         {
-            drawCount++;
-        }
-
-        /// <summary>The colours last given to SetColors (a copy). Not a Vectrosity member: the stand-in's record.</summary>
-        public List<Color32> Colors
-        {
-            get { return colors; }
-        }
-
-        /// <summary>How many times Draw3D was called. Not a Vectrosity member: the stand-in's record.</summary>
-        public int DrawCount
-        {
-            get { return drawCount; }
         }
     }
 }
