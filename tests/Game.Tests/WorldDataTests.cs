@@ -35,6 +35,8 @@ public class WorldDataTests
         // The tutorial mirrors can be clicked (last digit 5-8).
         Assert.InRange(At(51, 231) % 10, 5, 8);
         Assert.InRange(At(51, 227) % 10, 5, 8);
+        // The world is not the Prologue: no trigger for the Tesseract's Prologue appearance.
+        Assert.NotEqual(189, At(94, 232));
 
         Dictionary<int, int> teleports = new Dictionary<int, int>();
         foreach (int tile in level)
