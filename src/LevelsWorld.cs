@@ -174,9 +174,10 @@ public partial class Levels
         45,39,138, 49,41,233,
         // (6,3) power indicator, 1 click; dead end
         90,43,3, 89,44,198, 89,45,108, 91,45,101, 91,46,11, 89,48,3,
-        // (3,1) boss phase 3 and mini cannon, boss mirrors, node 7's boss target, 1 click, teleport; dead end
+        // (3,1) boss phase 3 and mini cannon, boss mirrors (the two below them carry the beam once the
+        // boss has shot them), node 7's boss target, 1 click, teleport; dead end
         49,17,134, 51,17,10, 52,17,106, 53,17,3, 43,19,2, 43,20,2, 49,20,217, 43,21,2, 45,21,135, 49,21,2,
-        43,22,2, 49,22,103, 52,22,104, 43,23,2, 50,25,43, 50,26,217, 49,27,3,
+        43,22,2, 49,22,103, 52,22,104, 43,23,2, 49,24,101, 52,24,102, 50,25,43, 50,26,217, 49,27,3,
         // (2,2) 1 click, teleport, beat mirror; exits left
         34,29,221, 36,29,74, 41,30,4, 40,31,4, 41,31,95, 28,32,78, 30,32,108, 31,32,3, 41,32,4, 30,37,121,
         33,37,221, 30,38,3,

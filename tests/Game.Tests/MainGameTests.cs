@@ -260,4 +260,18 @@ public class MainGameTests
         Assert.NotNull(Object.FindObjectOfType<HJEMGameController>());
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void BossPhaseThreeIsWonFromThePiecesLeftOnItsScreen()
+    {
+        // The boss shoots its two mirrors on (3,1); the mirrors below them take the beam on, and
+        // the mirror at (52,17), clicked, turns it into the mini cannon.
+        Play.Continue(3, 1, 10, 3);
+        Play.Lines("wait 26");
+        Assert.Equal((0, 0), (GlobalVariables.GetTileAt(49, 22), GlobalVariables.GetTileAt(52, 22)));
+        Play.ClickTile(52, 17);
+        Play.Lines("wait 25");
+        Assert.Equal(4, GlobalVariables.CurrentBossPhase);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
