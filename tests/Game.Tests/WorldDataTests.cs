@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +38,19 @@ public class WorldDataTests
         Assert.InRange(At(51, 227) % 10, 5, 8);
         // The world is not the Prologue: no trigger for the Tesseract's Prologue appearance.
         Assert.NotEqual(189, At(94, 232));
+
+        // A 317 button with its 318 and 319 doors on another screen, and a glitch under a mini
+        // cannon's scan squares (the 5 x 5 tiles round it).
+        int ScreenOf(int code)
+        {
+            int i = System.Array.IndexOf(level, code);
+            Assert.NotEqual(-1, i);
+            return (i % width / 14 * 100) + (i / width / 14);
+        }
+        Assert.NotEqual(ScreenOf(317), ScreenOf(318));
+        Assert.Equal(ScreenOf(318), ScreenOf(319));
+        Assert.Contains(Enumerable.Range(0, level.Length).Where(i => level[i] == 10),
+            i => Enumerable.Range(0, 25).Any(k => At((i % width) + (k % 5) - 2, (i / width) + (k / 5) - 2) == 6));
 
         Dictionary<int, int> teleports = new Dictionary<int, int>();
         foreach (int tile in level)
