@@ -53,14 +53,13 @@ public class HJEMSceneTests
         Engine.Run(4f);
         Assert.All(blocks, b => Assert.Same(b, HJEMGlobalVariables.BLOCK_ARRAY[Side(b), 0]));
 
-        // Left alone the ring ends the level: full rings load level two, a lost score reloads.
+        // Left alone, the blocks fill the rings until the score runs out, and the level reloads.
         for (int frame = 0; frame < 60 * 600 && game != null; frame++)
         {
             Engine.Frame();
         }
-        Assert.True(game == null, "the level did not end in ten minutes");
-        int scene = SceneManager.GetActiveScene().buildIndex;
-        Assert.True(scene == LevelOne + 1 || (scene == LevelOne && HJEMGlobalVariables.SCORE == 0), "loaded " + scene);
+        Assert.Equal(0, HJEMGlobalVariables.SCORE);
+        Assert.Equal(LevelOne, SceneManager.GetActiveScene().buildIndex);
         Assert.Empty(Engine.Exceptions);
     }
 

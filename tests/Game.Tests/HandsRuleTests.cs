@@ -43,7 +43,7 @@ public class HandsRuleTests
     [Fact]
     public void FastForwardTriplesTheBeatUnlessBlocked()
     {
-        Play.Continue(5, 15, 4);
+        Play.ContinueWith(5, 15, 4, 0);
         int beats = 0;
         GlobalVariables.PulseEvent count = () => beats++;
         GlobalVariables.ActivatePulse += count;

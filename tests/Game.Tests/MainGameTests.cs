@@ -52,7 +52,7 @@ public class MainGameTests
     [Fact]
     public void BeatsCarryPulsesOnlyAlongTheMirrorsToChargeTheReceiver()
     {
-        Play.Continue(3, 16, 1);
+        Play.ContinueWith(3, 16, 1, 0);
         EmitterReceiver receiver = GlobalVariables.GetEmitter(56, 227);
 
         // As built, the mirror at (51,231) sends the letter's red line down onto the hint tile.
@@ -77,7 +77,7 @@ public class MainGameTests
     [Fact]
     public void FilterBeamTurnsAtAClickedMirrorAndFiltersThePulsesItCrosses()
     {
-        Play.Continue(7, 15, 4);
+        Play.ContinueWith(7, 15, 4, 0);
         Play.Lines("wait 4");
 
         // The green beam turns up at (104,217) and right at (104,213), across the blue line,
@@ -102,7 +102,7 @@ public class MainGameTests
     [Fact]
     public void ClicksAndMovesAreUndone()
     {
-        Play.Continue(5, 15, 4);
+        Play.ContinueWith(5, 15, 4, 0);
         InteractableController mirror = PieceAt(81, 218);
 
         Play.ClickTile(81, 218);
@@ -124,7 +124,7 @@ public class MainGameTests
     [Fact]
     public void SettingsFromThePauseScreenReachTheMusicTheSaveAndTheLabels()
     {
-        Play.Continue(5, 15, 4);
+        Play.ContinueWith(5, 15, 4, 0);
         GameController game = Object.FindObjectOfType<GameController>();
         SettingsController settings = game.settingsController;
 
@@ -166,7 +166,7 @@ public class MainGameTests
     public void AfterAPauseTheBeatGoesOnFromWhereItStopped()
     {
         // The mirror turns the line toward the receiver at (84,218) just before the pause.
-        Play.Continue(5, 15, 4);
+        Play.ContinueWith(5, 15, 4, 0);
         Play.ClickTile(81, 218);
         Play.Lines("press PauseK", "wait 0.05", "release PauseK", "wait 3", "cell 5 7");
         Play.Click();
@@ -224,7 +224,7 @@ public class MainGameTests
     [Fact]
     public void TheHintIconFiresAShotOntoTheHintedTileThenCoolsDown()
     {
-        Play.Continue(7, 15, 4);
+        Play.ContinueWith(7, 15, 4, 0);
         HintIconController icon = GlobalVariables.HintIconControl;
         Assert.True(icon.CanHint);
 
@@ -250,13 +250,13 @@ public class MainGameTests
     [Fact]
     public void TheTesseractRisesOnItsBossScreenAndItsDefeatStartsTheOutro()
     {
-        Play.Continue(5, 0, 4, 0);
+        Play.ContinueWith(5, 0, 4, 0);
         TesseractController tesseract = GlobalVariables.TesseractReference;
         Assert.True(tesseract.gameObject.activeSelf);
         Assert.Equal((77f, -5f), (tesseract.transform.position.x, tesseract.transform.position.y));
 
         // The last node's shots, once its beam is turned onto it, kill the Tesseract.
-        Play.Continue(2, 1, 11, 4);
+        Play.ContinueWith(2, 1, 11, 4);
         Play.ClickTile(39, 21);
         Play.Lines("wait 40");
         Assert.True(GlobalVariables.powerNodesActive[7]);
@@ -269,7 +269,7 @@ public class MainGameTests
     public void APowerNodeReachesSteamAndTheOverlayPausesTheGame()
     {
         SteamUserStats.AchievementsSet.Clear();
-        Play.Continue(11, 16, 4);
+        Play.ContinueWith(11, 16, 4, 0);
 
         Play.Lines("overlay on", "wait 0.1");
         Assert.True(GlobalVariables.PauseMenuOpen);
@@ -325,7 +325,7 @@ public class MainGameTests
     {
         // The boss shoots its two mirrors on (3,1); the mirrors below them take the beam on, and
         // the mirror at (52,17), clicked, turns it into the mini cannon.
-        Play.Continue(3, 1, 10, 3);
+        Play.ContinueWith(3, 1, 10, 3);
         Play.Lines("wait 26");
         Assert.Equal((0, 0), (GlobalVariables.GetTileAt(49, 22), GlobalVariables.GetTileAt(52, 22)));
         Play.ClickTile(52, 17);

@@ -45,15 +45,8 @@ public static class Play
     }
 
     /// <summary>
-    /// Continues slot 0 as saved on a screen at a game (and boss) phase, from the slot menu.
-    /// </summary>
-    public static void Continue(int screenX, int screenY, int gamePhase, int bossPhase = 0)
-    {
-        ContinueWith(screenX, screenY, gamePhase, bossPhase);
-    }
-
-    /// <summary>
-    /// As Continue, the slot's world also holding the given x, y, code tiles.
+    /// Continues slot 0 as saved on a screen at a game and boss phase, from the slot menu, the
+    /// slot's world also holding the given x, y, code tiles.
     /// </summary>
     public static void ContinueWith(int screenX, int screenY, int gamePhase, int bossPhase, params int[] tiles)
     {

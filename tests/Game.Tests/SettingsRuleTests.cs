@@ -8,7 +8,7 @@ public class SettingsRuleTests
 {
     static SettingsController OpenSettings()
     {
-        Play.Continue(5, 15, 4);
+        Play.ContinueWith(5, 15, 4, 0);
         Play.Lines("press PauseK", "wait 0.1", "release PauseK", "wait 0.1", "cell 9 7");
         Play.Click();
         return GlobalVariables.GC.settingsController;

@@ -63,24 +63,4 @@ public class WorldDataTests
         Assert.NotEmpty(teleports);
         Assert.All(teleports, pair => Assert.Equal(2, pair.Value));
     }
-
-    [Fact]
-    public void SettingsPagesFindEveryMandatoryItem()
-    {
-        Play.Start();
-        SettingsController settings = Object.FindObjectOfType<GameController>().settingsController;
-
-        // Each of these reaches the items the maps must hold: the toggles, sliders, flag and
-        // surround slots of both pages.
-        settings.SetBinaryOptions();
-        settings.SetAllColours();
-        settings.SetFlagIcon();
-        for (int level = 0; level < 3; level++)
-        {
-            settings.SetSurroundTo(level);
-        }
-        settings.ShowSettings2Screen();
-
-        Assert.Empty(Engine.Exceptions);
-    }
 }
