@@ -556,15 +556,16 @@ public class GameController : MonoBehaviour
         }
         else
         {
+            // Via the map the player stays on the pause screen, and is shown there.
             audioController.PlayCameraNoise();
+            PlatformAPIController.UpdateZone(newZone);
+            if (zoneChange)
+            {
+                audioController.SetUpForZoneChangeViaGate(newZone);
+            }
         }
         LeaveScreen(oldX, oldY, newX - oldX, newY - oldY);
         EnterScreen(newX, newY, oldX - newX, oldY - newY);
-        PlatformAPIController.UpdateZone(newZone);
-        if (zoneChange && !viaMap)
-        {
-            audioController.SetUpForZoneChangeViaGate(newZone);
-        }
 
         Vector3 from = GlobalVariables.BaseCameraPositon;
         Vector3 to = GetScreenCentre(newX, newY);
