@@ -596,8 +596,9 @@ public class GameController : MonoBehaviour
         {
             audioController.PlayWorldMapHit();
             audioController.FinaliseZoneChangeViaMap(newZone);
-            // Still paused: the pause layer, now the new zone's, is the one heard.
-            audioController.CrossFadeMusicVolumes(0f);
+            // Still paused, the pause layer, now the new zone's, is the one heard; resumed during
+            // the flight, the main layer.
+            audioController.CrossFadeMusicVolumes(GlobalVariables.PauseMenuOpen ? 0f : 1f);
         }
         else if (zoneChange)
         {
