@@ -125,8 +125,7 @@ public static class Look
         Texture2D mask = (Texture2D)pointer.transform.parent.Find("Mask").GetComponent<MeshRenderer>().material.mainTexture;
         Func<int, int, bool> black = (x, y) => mask.GetPixel(x, GlobalVariables.tileHeight - 1 - y).a > 0.5f;
         int step = GlobalVariables.tileWidthForScreenCalc;
-        Vector3 at = pointer.transform.localPosition;
-        int pointerX = Mathf.FloorToInt((at.x + 0.5f) * GlobalVariables.tileWidth) / step, pointerY = Mathf.FloorToInt((0.5f - at.y) * GlobalVariables.tileHeight) / step;
+        game.MapScreenAt(pointer.transform.localPosition, out int pointerX, out int pointerY);
         StringBuilder sb = new StringBuilder("world map (map X Y points at a screen): # masked, . visited, N a node's mark, @ the pointer\n");
         for (int y = 0; y < GlobalVariables.numScreensY; y++)
         {

@@ -89,8 +89,8 @@ public static class MainScene
         game.PausePiece = MainPrefabs.Tile("PausePiece");
         game.PulsePiece = MainPrefabs.PulsePiece();
         game.HintShotPiece = MainPrefabs.HintShotPiece();
-        // The save icon comes up beside the icons along the top.
         game.WorldMapPiece = MainPrefabs.WorldMapPiece();
+        // The save icon comes up beside the icons along the top.
         game.SaveIconPiece = Place(MainPrefabs.SaveIconPiece(), 8, 8.5f, 5);
     }
 

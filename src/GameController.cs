@@ -1359,7 +1359,8 @@ public class GameController : MonoBehaviour
         }
         if (PauseRoot.activeSelf)
         {
-            if (GetMapScreen(out int screenX, out int screenY))
+            // The screen under the cursor, if it is over the map.
+            if (MapScreenAt(worldMap.transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition)), out int screenX, out int screenY))
             {
                 // Only screens already visited can be travelled to.
                 if (!screenChanging && GlobalVariables.GetVisitedAt(screenX, screenY) && (screenX != GlobalVariables.currentScreenX || screenY != GlobalVariables.currentScreenY))
@@ -1685,11 +1686,10 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// The screen under the cursor on the map, if it is over the map.
+    /// The screen at a point in the map's own units, as MapPosition places them; false off the map.
     /// </summary>
-    bool GetMapScreen(out int screenX, out int screenY)
+    public bool MapScreenAt(Vector3 onMap, out int screenX, out int screenY)
     {
-        Vector3 onMap = worldMap.transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
         screenX = Mathf.FloorToInt((onMap.x + 0.5f) * GlobalVariables.tileWidth) / GlobalVariables.tileWidthForScreenCalc;
         screenY = Mathf.FloorToInt((0.5f - onMap.y) * GlobalVariables.tileHeight) / GlobalVariables.tileHeightforScreenCalc;
         return Mathf.Abs(onMap.x) < 0.5f && Mathf.Abs(onMap.y) < 0.5f;
