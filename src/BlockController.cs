@@ -173,8 +173,8 @@ public class BlockController : MonoBehaviour
             }
         }
 
-        // Any block that lands beyond ring 4 is removed.
-        if (curRing > 4)
+        // Any block that lands beyond ring 4 is removed, unless a match has already cleared it.
+        if (curRing > 4 && HJEMGlobalVariables.GET_BLOCK_AT(curPos, curRing) == this)
         {
             tellBlockToDestroy(10);
             gameController.BlocksDestroyed(10);

@@ -272,8 +272,8 @@ public class FilterBeamController : MonoBehaviour
         }
         float timeTaken = 0f;
         float percent = 0f;
-        // The fade ramps each renderer's own material copy up to this colour. The shared material
-        // is put back once the fade finishes.
+        // The fade ramps each renderer's own material copy up to this colour. The copy is
+        // destroyed and the shared material put back once the fade finishes.
         Color originalColour = targetMaterial.color;
         initialFadeDone = true; //Try to prevent further interruptions to this func
         while (timeTaken < totalTime)
@@ -291,6 +291,7 @@ public class FilterBeamController : MonoBehaviour
         }
         foreach (MeshRenderer r in ToRecolour)
         {
+            Destroy(r.material);
             r.material = targetMaterial;
         }
     }

@@ -749,9 +749,9 @@ public class GameController : MonoBehaviour
     GlobalVariables.RectIntSolas GetPulseArea()
     {
         GlobalVariables.RectIntSolas screen = GlobalVariables.ScreenBounds;
-        int surround = GlobalVariables.EnableXSurroundAmount;
-        return new GlobalVariables.RectIntSolas(Mathf.Max(0, screen.x1 - surround), Mathf.Max(0, screen.y1 - surround),
-            Mathf.Min(GlobalVariables.tileWidth - 1, screen.x2 + surround), Mathf.Min(GlobalVariables.tileHeight - 1, screen.y2 + surround));
+        int xSurround = GlobalVariables.EnableXSurroundAmount, ySurround = GlobalVariables.EnableYSurroundAmount;
+        return new GlobalVariables.RectIntSolas(Mathf.Max(0, screen.x1 - xSurround), Mathf.Max(0, screen.y1 - ySurround),
+            Mathf.Min(GlobalVariables.tileWidth - 1, screen.x2 + xSurround), Mathf.Min(GlobalVariables.tileHeight - 1, screen.y2 + ySurround));
     }
 
     /// <summary>

@@ -385,7 +385,7 @@ public class GlobalVariables
         {
             return COLOUR.GREEN;
         }
-        return COLOUR.BLUE;
+        return COLOUR.RED;
     }
 
     public static bool[] GetColourBools(COLOUR colour)
@@ -845,6 +845,7 @@ public class GlobalVariables
     public static RectIntSolas ScreenBounds;
 
     private static MemoryStream memStream;
+    private static Thread saveThread;
 
     private static byte[] saveBytes;
 
@@ -1166,7 +1167,7 @@ public class GlobalVariables
 
     public static bool IsOnScreen(int x, int y)
     {
-        return x >= ScreenBounds.x1 - EnableXSurroundAmount && x <= ScreenBounds.x2 + EnableXSurroundAmount && y >= ScreenBounds.y1 - EnableXSurroundAmount && y <= ScreenBounds.y2 + EnableXSurroundAmount;
+        return x >= ScreenBounds.x1 - EnableXSurroundAmount && x <= ScreenBounds.x2 + EnableXSurroundAmount && y >= ScreenBounds.y1 - EnableYSurroundAmount && y <= ScreenBounds.y2 + EnableYSurroundAmount;
     }
 
     public static bool IsPlacable(int x, int y)
@@ -1757,9 +1758,10 @@ public class GlobalVariables
         if (File.Exists(Application.persistentDataPath + FILE_NAME))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + FILE_NAME, FileMode.Open);
-            saveStates = (LevelStateHolder[])bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = File.Open(Application.persistentDataPath + FILE_NAME, FileMode.Open))
+            {
+                saveStates = (LevelStateHolder[])bf.Deserialize(file);
+            }
             if (saveStates[0] == null || saveStates[0].SaveType != CurrentLoadCode)
             {
                 System.IO.File.Delete(Application.persistentDataPath + FILE_NAME);
@@ -1923,6 +1925,9 @@ public class GlobalVariables
         float time0 = Time.realtimeSinceStartup;
         string savePath = Application.persistentDataPath + FILE_NAME;
 
+        // A save still being written on its thread finishes first, so its stream is not replaced
+        // while it writes.
+        saveThread?.Join();
         memStream = new MemoryStream(49120);
         BinaryFormatter bf = new BinaryFormatter();
 
@@ -1933,7 +1938,7 @@ public class GlobalVariables
 
         if (saveInThread)
         {
-            Thread saveThread = new Thread(new ParameterizedThreadStart(SaveOnNewThread));
+            saveThread = new Thread(new ParameterizedThreadStart(SaveOnNewThread));
             saveThread.Start(Application.persistentDataPath + FILE_NAME);
         }
         else

@@ -63,8 +63,8 @@ public class HJEMController : InteractableController
             }
 
             // Without a new pulse for 2.5 s of real time, the sequence resets, unless the letter
-            // is already white.
-            if(lastHitTime > 0 && Time.realtimeSinceStartup - lastHitTime > 2.5f && curColour != GlobalVariables.COLOUR.WHITE)
+            // is already white or its effect has started.
+            if(lastHitTime > 0 && Time.realtimeSinceStartup - lastHitTime > 2.5f && curColour != GlobalVariables.COLOUR.WHITE && numBeeps < 5)
             {
                 ResetLetter();
             }

@@ -83,8 +83,13 @@ public class MiniCannonController : InteractableController
         BaseLocation = transform.position;
         VisibleLocation = BaseLocation;
         DeactivateInstant();
-        // Subscribes to the global event once per setup; nothing here unsubscribes.
+        // Subscribes to the global event once per setup; OnDestroy unsubscribes.
         GlobalVariables.TriggerTesseractLive += TesseractActive;
+    }
+
+    void OnDestroy()
+    {
+        GlobalVariables.TriggerTesseractLive -= TesseractActive;
     }
 
     public void TesseractActive(GlobalVariables.Location location)
@@ -152,7 +157,8 @@ public class MiniCannonController : InteractableController
         bool found = false;
         foreach (MeshRenderer mr in Squares)
         {
-            if (!found && GlobalVariables.GetTileAt((int)mr.gameObject.transform.position.x, -(int)mr.gameObject.transform.position.y) == 6
+            // Another scan started on an earlier pulse may have fired the last shot meanwhile.
+            if (!found && shotNumber < 3 && GlobalVariables.GetTileAt((int)mr.gameObject.transform.position.x, -(int)mr.gameObject.transform.position.y) == 6
                 && !AlreadyFound(mr))
             {
                 // The stored y is the world y, not the negated tile y; AlreadyFound compares it

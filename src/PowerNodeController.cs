@@ -77,9 +77,11 @@ public class PowerNodeController : InteractableController
             timeToReset += Time.deltaTime;
             if (timeToReset > resetTime)
             {
-                // The power-down calls StopAllCoroutines first, which also ends any ring still
-                // scaling up.
+                // StopAllCoroutines first ends any ring still scaling up; the next hit starts
+                // again from the inner ring.
+                StopAllCoroutines();
                 StartCoroutine(PowerDownAllRings(0.5f));
+                numRingsActive = 0;
                 isFiring = false;
                 GlobalVariables.BlockCursor = false;
             }
@@ -134,6 +136,7 @@ public class PowerNodeController : InteractableController
 
     public void StopAllRings(float delay)
     {
+        StopAllCoroutines();
         StartCoroutine(PowerDownAllRings(delay));
     }
 
@@ -161,11 +164,13 @@ public class PowerNodeController : InteractableController
         StartInnerRing();
     }
 
+    /// <summary>
+    /// Its callers stop every coroutine on the node first, including ShootGlitches and the other
+    /// ring tweens, so it must only run once firing is done. (Stopped from inside, it would stop
+    /// itself too.)
+    /// </summary>
     IEnumerator PowerDownAllRings(float delay)
     {
-        // This stops every coroutine on the node, including ShootGlitches and the other ring
-        // tweens, so it must only run once firing is done.
-        StopAllCoroutines();
         yield return new WaitForSeconds(delay / 2.0f);
         StopOuterRing();
         yield return new WaitForSeconds(delay);

@@ -100,10 +100,11 @@ public class PulseButtonController : InteractableController
             yield return null;
         }
 
-        // Restoring the shared line material drops the per-renderer copy that setting
-        // .material.color created during the flash.
+        // The per-renderer copy that setting .material.color created during the flash is
+        // destroyed, and the shared line material restored.
         foreach (var s in FlashPieces)
         {
+            Destroy(s.material);
             s.material = LineMaterial;
             s.sharedMaterial = LineMaterial;
         }

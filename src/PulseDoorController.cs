@@ -145,9 +145,9 @@ public class PulseDoorController : InteractableController
         }
         else
         {
-            // Outside a fade-out, a close request only takes effect for the 318/319 doors, so the
-            // value cannot step up twice.
-            if (turningOff || secretOverride)
+            // An active door only opens at the end of its fade-out, so the value cannot step up
+            // twice; an inactive door, and the 318/319 doors, open at once.
+            if (turningOff || secretOverride || !isActiveAndEnabled)
             {
                 TileValue = ++TileValue;
                 GlobalVariables.SetTileAt(TileX, TileY, TileValue);

@@ -1467,6 +1467,7 @@ public class TesseractController : MonoBehaviour
         yield return new WaitForSeconds(1f);
 
         ThrobUpwards(xOffset, yOffset);
+        GlobalVariables.BlockCursor = false;
         GlobalVariables.TesseractEvent = false;
         GlobalVariables.GC.MoveGooMasks(true);
 

@@ -80,6 +80,32 @@ public class HJEMSceneTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void ABlockLandingBeyondRingFourInAMatchCostsItsScoreOnce()
+    {
+        Engine.LoadScene(LevelOne);
+        Engine.Run(1f);
+        HJEMGameController game = GameObject.Find("GameController").GetComponent<HJEMGameController>();
+        BlockController Block(int ring)
+        {
+            BlockController block = Object.Instantiate(game.Block).GetComponent<BlockController>();
+            block.createIndividualBlock(1, ring, 1, false, true);
+            block.startDrop(game);
+            return block;
+        }
+        HJEMGlobalVariables.SET_BLOCK_AT(Block(4), 1, 4);
+        HJEMGlobalVariables.SET_BLOCK_AT(Block(5), 1, 5);
+        BlockController top = Block(6);
+        Engine.Run(0.1f);
+
+        // Landing on ring 6, it makes three of a colour: 2 for the landing, 10 for each block.
+        HJEMGlobalVariables.SCORE = 50;
+        top.dropBlockOneRing();
+        Engine.Run(0.1f);
+        Assert.Equal(22, HJEMGlobalVariables.SCORE);
+        Assert.Null(HJEMGlobalVariables.GET_BLOCK_AT(1, 4));
+    }
+
     private static int OuterRing
     {
         get { return HJEMGlobalVariables.NUM_RINGS - 1; }

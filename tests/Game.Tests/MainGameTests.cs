@@ -263,6 +263,12 @@ public class MainGameTests
         Assert.True(GlobalVariables.TesseractDead);
         Assert.Same(GlobalVariables.AC.OutroMusic, GlobalVariables.AC.GetComponents<AudioSource>()[1].clip);
         Assert.Empty(Engine.Exceptions);
+
+        // After its appearance on the hub (8,10), resumed, the cursor turns the mirror again.
+        Play.ContinueWith(8, 10, 4, 0);
+        Play.Lines("wait 40", "press PauseK", "wait 0.1", "release PauseK", "wait 0.5");
+        Play.ClickTile(115, 144);
+        Assert.Equal(105, GlobalVariables.GetTileAt(115, 144));
     }
 
     [Fact]
@@ -277,8 +283,23 @@ public class MainGameTests
         Play.Lines("overlay off", "press PauseK", "wait 0.1", "release PauseK", "wait 0.1");
         Assert.False(GlobalVariables.PauseMenuOpen);
 
-        // The node's beam, once turned onto it, charges it; it fires and pauses after its scene.
+        // Turned away after one hit, the node powers down; turned back, it starts again from its
+        // inner ring.
+        PowerNodeController node = (PowerNodeController)PieceAt(161, 227);
         Play.ClickTile(160, 227);
+        Play.Lines("wait 0.4");
+        Play.ClickTile(160, 227);
+        Play.Lines("wait 8");
+        Assert.Equal(0f, node.innerRing.transform.localScale.x);
+        Play.ClickTile(160, 227);
+        for (int frame = 0; frame < 120 && node.innerRing.transform.localScale.x == 0 && node.midRing.transform.localScale.x == 0; frame++)
+        {
+            Engine.Frame();
+        }
+        Assert.True(node.innerRing.transform.localScale.x > 0);
+        Assert.Equal(0f, node.midRing.transform.localScale.x);
+
+        // The node's beam, once turned onto it, charges it; it fires and pauses after its scene.
         Play.Lines("wait 20");
         Assert.True(GlobalVariables.powerNodesActive[1]);
         Assert.Contains("NODE_2_ACTIVATED", SteamUserStats.AchievementsSet);
@@ -331,6 +352,36 @@ public class MainGameTests
         Play.ClickTile(52, 17);
         Play.Lines("wait 25");
         Assert.Equal(4, GlobalVariables.CurrentBossPhase);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheMiniCannonFiresItsThreeShotsAtTheGooUnderItsSquares()
+    {
+        // Four more goo tiles under the cannon on (5,0); fast forward overlaps its scans.
+        int[] goo = { 75, 5, 76, 5, 78, 5, 79, 5, 79, 6 };
+        Play.ContinueWith(5, 0, 10, 1, 75, 5, 6, 76, 5, 6, 78, 5, 6, 79, 5, 6);
+        Play.ClickTile(77, 9);
+        Play.Lines("press FF", "wait 8");
+        int left = 0;
+        for (int i = 0; i < goo.Length; i += 2)
+        {
+            left += GlobalVariables.GetTileAt(goo[i], goo[i + 1]) == 6 ? 1 : 0;
+        }
+        Assert.Equal(2, left);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void APulseButtonSwitchesItsDoorsOnAndOffScreen()
+    {
+        // The button on (10,15) also drives a closed door on (10,16), where nothing is enabled.
+        Play.ContinueWith(10, 15, 4, 0, 147, 230, 302);
+        for (int frame = 0; frame < 600 && GlobalVariables.GetTileAt(147, 215) != 303; frame++)
+        {
+            Engine.Frame();
+        }
+        Assert.Equal((303, 302, 303), (GlobalVariables.GetTileAt(147, 215), GlobalVariables.GetTileAt(148, 215), GlobalVariables.GetTileAt(147, 230)));
         Assert.Empty(Engine.Exceptions);
     }
 }
