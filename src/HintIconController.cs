@@ -383,10 +383,7 @@ public class HintIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            // The fraction uses fadeToWhiteTime while the loop runs for fadeToBlackTime. With the
-            // defaults of 0.5 and 1, the black alpha only reaches about 0.5 before the shared wall
-            // material replaces it.
-            percent = timeTaken / fadeToWhiteTime;
+            percent = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer m in FadeToBlack)
                 m.material.color = new Color(0, 0, 0, Easing.linear(percent));
@@ -466,7 +463,7 @@ public class HintIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            percent = timeTaken / fadeToWhiteTime;
+            percent = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer m in FadeToBlack)
                 m.material.color = new Color(0, 0, 0, 1f - Easing.linear(percent));

@@ -101,9 +101,7 @@ public class PauseIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            // The ratio divides by the white duration, not the black one, so with 0.5 and 1.0 the
-            // black pass ends near 0.5 rather than at 1.
-            i = timeTaken / fadeToWhiteTime;
+            i = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer mr in FadeToBlack)
             {
@@ -198,7 +196,7 @@ public class PauseIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            i = timeTaken / fadeToWhiteTime;
+            i = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer mr in FadeToBlack)
             {

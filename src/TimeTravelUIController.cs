@@ -132,9 +132,7 @@ public class TimeTravelUIController : MonoBehaviour {
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            // The ratio divides by fadeToWhiteTime, not fadeToBlackTime; with the default 0.5 and
-            // 1 the black fade stops at a ratio of about 0.5.
-            ratio = timeTaken / fadeToWhiteTime;
+            ratio = timeTaken / fadeToBlackTime;
             
             foreach(MeshRenderer MR in FadeToBlack)
             {
@@ -227,9 +225,7 @@ public class TimeTravelUIController : MonoBehaviour {
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            // This ratio also divides by fadeToWhiteTime, so with the default times the black
-            // overlay only gets about halfway transparent.
-            ratio = timeTaken / fadeToWhiteTime;
+            ratio = timeTaken / fadeToBlackTime;
             
             foreach(MeshRenderer MR in FadeToBlack)
             {
