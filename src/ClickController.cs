@@ -199,7 +199,7 @@ public class ClickController : InteractableController
             mr.sharedMaterial = GlobalVariables.wallMaterial;
         }
 
-        // The icon is hidden at the end; a later FadeIn reactivates nothing, so it stays hidden.
+        // The icon is hidden at the end; a later FadeIn shows it again.
         WholeIcon.SetActive(false);
     }
 
@@ -209,6 +209,7 @@ public class ClickController : InteractableController
         float percent = 0f;
 
         animateLeftClick = false;
+        WholeIcon.SetActive(true);
 
         while (timeTaken < fadeTime)
         {

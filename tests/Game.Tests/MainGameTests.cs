@@ -72,6 +72,11 @@ public class MainGameTests
         Play.Lines("wait 6");
         Assert.Equal(0, receiver.CurrentPower);
         Assert.True(receiver.Unlocked);
+
+        // The first mirror, clicked again, shows the click hint at the second once more.
+        Play.ClickTile(51, 231);
+        Play.Lines("wait 2");
+        Assert.True(((ClickController)PieceAt(51, 226)).WholeIcon.activeSelf);
     }
 
     [Fact]
