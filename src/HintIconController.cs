@@ -26,7 +26,7 @@ public class HintIconController : MonoBehaviour
 
     public ButtonPromptController ButtonPrompt;
 
-    bool FadeNotDone = true;
+    bool FadeNotDone = false;
 
     /// <summary>
     /// -99 is a "never hinted yet" sentinel: it keeps Update from playing the activate effect on
@@ -368,6 +368,7 @@ public class HintIconController : MonoBehaviour
         CheckHintStatus(true);
 
         GlobalVariables.PauseMenuOpen = false;
+        FadeNotDone = true;
 
         float timeTaken = 0;
         float percent = 0;

@@ -16,7 +16,7 @@ public class PauseIconController : MonoBehaviour
 
     public ButtonPromptController ButtonPrompt;
 
-    private bool FadeNotDone = true;
+    private bool FadeNotDone = false;
 
     // Start is called before the first frame update
     void Start()
@@ -92,6 +92,7 @@ public class PauseIconController : MonoBehaviour
     IEnumerator FadeIn(float delay, float fadeToBlackTime, float fadeToWhiteTime, bool activateIcon)
     {
         GlobalVariables.PauseMenuOpen = false;
+        FadeNotDone = true;
         float timeTaken = 0.0f;
         float i = 0.0f;
 

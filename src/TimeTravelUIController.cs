@@ -11,7 +11,7 @@ public class TimeTravelUIController : MonoBehaviour {
     public bool UndoPiece;
     public ButtonPromptController ButtonPrompt;
     
-    private bool FadeNotDone = true; 
+    private bool FadeNotDone = false; 
     
     // Start is called before the first frame update
     void Start()
@@ -124,6 +124,7 @@ public class TimeTravelUIController : MonoBehaviour {
     private IEnumerator FadeIn(float delay, float fadeToBlackTime, float fadeToWhiteTime, float fadeTo, bool activateIcon)
     {
         GlobalVariables.PauseMenuOpen = false;
+        FadeNotDone = true;
         float timeTaken = 0f;
         float ratio = 0f;
         

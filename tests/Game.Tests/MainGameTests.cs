@@ -24,9 +24,12 @@ public class MainGameTests
         Assert.True(PieceAt(51, 231).gameObject.activeSelf);
         Assert.False(PieceAt(122, 217).gameObject.activeSelf);
 
-        // The logo forms and breaks before the player's hands are free.
+        // The logo forms and breaks before the player's hands are free; till the pause icon fades
+        // in, the pause key does nothing.
         Assert.False(GlobalVariables.GC.IsIntroComplete());
         Assert.True(GlobalVariables.BlockCursor);
+        Play.Lines("press PauseK", "wait 0.1", "release PauseK", "wait 0.1");
+        Assert.False(GlobalVariables.PauseMenuOpen);
         Play.Lines("wait 88");
         Assert.True(GlobalVariables.GC.IsIntroComplete());
         Assert.False(GlobalVariables.BlockCursor);
