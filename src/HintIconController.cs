@@ -101,9 +101,9 @@ public class HintIconController : MonoBehaviour
                 TimerQuad.SetActive(true);
             TimerQuad.SetActive(false);
             // Reached once the countdown goes below zero, or on the first frame while the value is
-            // still -99. It refreshes CanHint for the current screen and then parks timeToHint at
-            // 0.
-            CanHint = HintSystem.IsNewHint(GlobalVariables.currentScreenX, GlobalVariables.currentScreenY);
+            // still -99. It refreshes CanHint for the current screen (never raised from game phase
+            // 10 on) and then parks timeToHint at 0.
+            CanHint = GlobalVariables.CurrentGamePhase <= 9 && HintSystem.IsNewHint(GlobalVariables.currentScreenX, GlobalVariables.currentScreenY);
             if(timeToHint > -99)
             {
                 ActivateEffect.Play();

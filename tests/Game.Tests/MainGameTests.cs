@@ -207,6 +207,10 @@ public class MainGameTests
         (slot.CurrentlyUsed, slot.CurrScreenX, slot.CurrScreenY, slot.CurrentGamePhase) = (true, 4, 16, 4);
         slot.VisitedScreens[(7 * GlobalVariables.numScreensX) + 8] = true;
         Play.ChooseSlot(0);
+        // A hint taken here still cools down when the Tesseract breaks the hints on (8,7).
+        Vector3 hint = Camera.main.WorldToScreenPoint(GlobalVariables.HintIconControl.Root.transform.position);
+        Play.Lines("mouse " + hint.x + " " + hint.y);
+        Play.Click();
         Play.Lines("press PauseK", "wait 0.05", "release PauseK", "wait 0.5");
 
         Play.Lines("map 9 7");
@@ -226,6 +230,11 @@ public class MainGameTests
         Assert.Same(audio.MainMusicClips[2], layers[1].clip);
         GlobalVariables.LoadLevelStates();
         Assert.Equal(8, GlobalVariables.GetLevelState(0).CurrScreenX);
+
+        // Broken, the hints stay off after the cool-down.
+        Play.Lines("wait 150");
+        Assert.Equal(10, GlobalVariables.CurrentGamePhase);
+        Assert.False(GlobalVariables.HintIconControl.CanHint);
         Assert.Empty(Engine.Exceptions);
     }
 
