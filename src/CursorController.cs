@@ -76,7 +76,9 @@ public class CursorController : MonoBehaviour
     public void SetDeselectedPositionInstantly()
     {
         // Also resets the select flag so the next AnimateToSelectPosition call is accepted;
-        // isAtMap is left as it is.
+        // isAtMap is left as it is. A running pose animation is stopped first, so it cannot
+        // overwrite the pose set here.
+        StopAllCoroutines();
         isAtSelect = false;
 
         transform.eulerAngles = new Vector3(0, 0, 45);

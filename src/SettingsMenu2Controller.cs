@@ -71,9 +71,8 @@ public class SettingsMenu2Controller : MonoBehaviour
             if(!GlobalVariables.GooFlashDisabled)
             {
                 Color32 curCol = GlobalVariables.baseZoneColours[6];
-                // The byte cast wraps instead of clamping, so a channel above 215 comes out dark
-                // (for example 230 + 40 = 270 becomes 14).
-                gooterial.SetColor("_GooColour", new Color32((byte)(curCol.r + 40), (byte)(curCol.g + 40), (byte)(curCol.b + 40), 255));
+                // Each channel stops at 255, so a channel above 215 flashes full instead of wrapping.
+                gooterial.SetColor("_GooColour", new Color32((byte)Mathf.Min(curCol.r + 40, 255), (byte)Mathf.Min(curCol.g + 40, 255), (byte)Mathf.Min(curCol.b + 40, 255), 255));
             }
             timeSinceLastFlash = 0f;
         }
