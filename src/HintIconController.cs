@@ -26,7 +26,7 @@ public class HintIconController : MonoBehaviour
 
     public ButtonPromptController ButtonPrompt;
 
-    bool FadeNotDone = true;
+    bool FadeNotDone = false;
 
     /// <summary>
     /// -99 is a "never hinted yet" sentinel: it keeps Update from playing the activate effect on
@@ -101,9 +101,9 @@ public class HintIconController : MonoBehaviour
                 TimerQuad.SetActive(true);
             TimerQuad.SetActive(false);
             // Reached once the countdown goes below zero, or on the first frame while the value is
-            // still -99. It refreshes CanHint for the current screen and then parks timeToHint at
-            // 0.
-            CanHint = HintSystem.IsNewHint(GlobalVariables.currentScreenX, GlobalVariables.currentScreenY);
+            // still -99. It refreshes CanHint for the current screen (never raised from game phase
+            // 10 on) and then parks timeToHint at 0.
+            CanHint = GlobalVariables.CurrentGamePhase <= 9 && HintSystem.IsNewHint(GlobalVariables.currentScreenX, GlobalVariables.currentScreenY);
             if(timeToHint > -99)
             {
                 ActivateEffect.Play();
@@ -368,6 +368,7 @@ public class HintIconController : MonoBehaviour
         CheckHintStatus(true);
 
         GlobalVariables.PauseMenuOpen = false;
+        FadeNotDone = true;
 
         float timeTaken = 0;
         float percent = 0;
@@ -383,10 +384,7 @@ public class HintIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            // The fraction uses fadeToWhiteTime while the loop runs for fadeToBlackTime. With the
-            // defaults of 0.5 and 1, the black alpha only reaches about 0.5 before the shared wall
-            // material replaces it.
-            percent = timeTaken / fadeToWhiteTime;
+            percent = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer m in FadeToBlack)
                 m.material.color = new Color(0, 0, 0, Easing.linear(percent));
@@ -466,7 +464,7 @@ public class HintIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            percent = timeTaken / fadeToWhiteTime;
+            percent = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer m in FadeToBlack)
                 m.material.color = new Color(0, 0, 0, 1f - Easing.linear(percent));

@@ -16,7 +16,7 @@ public class PauseIconController : MonoBehaviour
 
     public ButtonPromptController ButtonPrompt;
 
-    private bool FadeNotDone = true;
+    private bool FadeNotDone = false;
 
     // Start is called before the first frame update
     void Start()
@@ -92,6 +92,7 @@ public class PauseIconController : MonoBehaviour
     IEnumerator FadeIn(float delay, float fadeToBlackTime, float fadeToWhiteTime, bool activateIcon)
     {
         GlobalVariables.PauseMenuOpen = false;
+        FadeNotDone = true;
         float timeTaken = 0.0f;
         float i = 0.0f;
 
@@ -101,9 +102,7 @@ public class PauseIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            // The ratio divides by the white duration, not the black one, so with 0.5 and 1.0 the
-            // black pass ends near 0.5 rather than at 1.
-            i = timeTaken / fadeToWhiteTime;
+            i = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer mr in FadeToBlack)
             {
@@ -198,7 +197,7 @@ public class PauseIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            i = timeTaken / fadeToWhiteTime;
+            i = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer mr in FadeToBlack)
             {

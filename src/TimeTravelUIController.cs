@@ -11,7 +11,7 @@ public class TimeTravelUIController : MonoBehaviour {
     public bool UndoPiece;
     public ButtonPromptController ButtonPrompt;
     
-    private bool FadeNotDone = true; 
+    private bool FadeNotDone = false; 
     
     // Start is called before the first frame update
     void Start()
@@ -124,6 +124,7 @@ public class TimeTravelUIController : MonoBehaviour {
     private IEnumerator FadeIn(float delay, float fadeToBlackTime, float fadeToWhiteTime, float fadeTo, bool activateIcon)
     {
         GlobalVariables.PauseMenuOpen = false;
+        FadeNotDone = true;
         float timeTaken = 0f;
         float ratio = 0f;
         
@@ -132,9 +133,7 @@ public class TimeTravelUIController : MonoBehaviour {
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            // The ratio divides by fadeToWhiteTime, not fadeToBlackTime; with the default 0.5 and
-            // 1 the black fade stops at a ratio of about 0.5.
-            ratio = timeTaken / fadeToWhiteTime;
+            ratio = timeTaken / fadeToBlackTime;
             
             foreach(MeshRenderer MR in FadeToBlack)
             {
@@ -227,9 +226,7 @@ public class TimeTravelUIController : MonoBehaviour {
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            // This ratio also divides by fadeToWhiteTime, so with the default times the black
-            // overlay only gets about halfway transparent.
-            ratio = timeTaken / fadeToWhiteTime;
+            ratio = timeTaken / fadeToBlackTime;
             
             foreach(MeshRenderer MR in FadeToBlack)
             {

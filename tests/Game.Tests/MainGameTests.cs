@@ -24,9 +24,12 @@ public class MainGameTests
         Assert.True(PieceAt(51, 231).gameObject.activeSelf);
         Assert.False(PieceAt(122, 217).gameObject.activeSelf);
 
-        // The logo forms and breaks before the player's hands are free.
+        // The logo forms and breaks before the player's hands are free; till the pause icon fades
+        // in, the pause key does nothing.
         Assert.False(GlobalVariables.GC.IsIntroComplete());
         Assert.True(GlobalVariables.BlockCursor);
+        Play.Lines("press PauseK", "wait 0.1", "release PauseK", "wait 0.1");
+        Assert.False(GlobalVariables.PauseMenuOpen);
         Play.Lines("wait 88");
         Assert.True(GlobalVariables.GC.IsIntroComplete());
         Assert.False(GlobalVariables.BlockCursor);
@@ -72,6 +75,11 @@ public class MainGameTests
         Play.Lines("wait 6");
         Assert.Equal(0, receiver.CurrentPower);
         Assert.True(receiver.Unlocked);
+
+        // The first mirror, clicked again, shows the click hint at the second once more.
+        Play.ClickTile(51, 231);
+        Play.Lines("wait 2");
+        Assert.True(((ClickController)PieceAt(51, 226)).WholeIcon.activeSelf);
     }
 
     [Fact]
@@ -199,6 +207,10 @@ public class MainGameTests
         (slot.CurrentlyUsed, slot.CurrScreenX, slot.CurrScreenY, slot.CurrentGamePhase) = (true, 4, 16, 4);
         slot.VisitedScreens[(7 * GlobalVariables.numScreensX) + 8] = true;
         Play.ChooseSlot(0);
+        // A hint taken here still cools down when the Tesseract breaks the hints on (8,7).
+        Vector3 hint = Camera.main.WorldToScreenPoint(GlobalVariables.HintIconControl.Root.transform.position);
+        Play.Lines("mouse " + hint.x + " " + hint.y);
+        Play.Click();
         Play.Lines("press PauseK", "wait 0.05", "release PauseK", "wait 0.5");
 
         Play.Lines("map 9 7");
@@ -218,6 +230,11 @@ public class MainGameTests
         Assert.Same(audio.MainMusicClips[2], layers[1].clip);
         GlobalVariables.LoadLevelStates();
         Assert.Equal(8, GlobalVariables.GetLevelState(0).CurrScreenX);
+
+        // Broken, the hints stay off after the cool-down.
+        Play.Lines("wait 150");
+        Assert.Equal(10, GlobalVariables.CurrentGamePhase);
+        Assert.False(GlobalVariables.HintIconControl.CanHint);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -245,6 +262,21 @@ public class MainGameTests
         Play.Lines("wait 1");
         Assert.Null(GlobalVariables.GetHintShotControllerAt(104, 217));
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheTopIconsFadeOutTheirBlackBackingsToNothing()
+    {
+        Play.ContinueWith(5, 15, 4, 0);
+        GameController game = GlobalVariables.GC;
+        game.pauseIcon.StartFadeOut(0f);
+        game.hintIcon.StartFadeOut(0f);
+        game.undoIcon.StartFadeOut(0f);
+        Play.Lines("wait 2");
+
+        Assert.Equal(0f, game.pauseIcon.FadeToBlack[0].material.color.a, 3);
+        Assert.Equal(0f, game.hintIcon.FadeToBlack[0].material.color.a, 3);
+        Assert.Equal(0f, game.undoIcon.FadeToBlack[0].material.color.a, 3);
     }
 
     [Fact]
