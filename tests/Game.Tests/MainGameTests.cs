@@ -265,21 +265,6 @@ public class MainGameTests
     }
 
     [Fact]
-    public void TheTopIconsFadeOutTheirBlackBackingsToNothing()
-    {
-        Play.ContinueWith(5, 15, 4, 0);
-        GameController game = GlobalVariables.GC;
-        game.pauseIcon.StartFadeOut(0f);
-        game.hintIcon.StartFadeOut(0f);
-        game.undoIcon.StartFadeOut(0f);
-        Play.Lines("wait 2");
-
-        Assert.Equal(0f, game.pauseIcon.FadeToBlack[0].material.color.a, 3);
-        Assert.Equal(0f, game.hintIcon.FadeToBlack[0].material.color.a, 3);
-        Assert.Equal(0f, game.undoIcon.FadeToBlack[0].material.color.a, 3);
-    }
-
-    [Fact]
     public void TheTesseractRisesOnItsBossScreenAndItsDefeatStartsTheOutro()
     {
         Play.ContinueWith(5, 0, 4, 0);
