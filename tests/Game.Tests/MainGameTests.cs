@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -375,17 +376,12 @@ public class MainGameTests
     [Fact]
     public void TheMiniCannonFiresItsThreeShotsAtTheGooUnderItsSquares()
     {
-        // Four more goo tiles under the cannon on (5,0); fast forward overlaps its scans.
-        int[] goo = { 75, 5, 76, 5, 78, 5, 79, 5, 79, 6 };
+        // Four more goo tiles under the cannon at (77,7) on (5,0); fast forward overlaps its scans.
         Play.ContinueWith(5, 0, 10, 1, 75, 5, 6, 76, 5, 6, 78, 5, 6, 79, 5, 6);
         Play.ClickTile(77, 9);
         Play.Lines("press FF", "wait 8");
-        int left = 0;
-        for (int i = 0; i < goo.Length; i += 2)
-        {
-            left += GlobalVariables.GetTileAt(goo[i], goo[i + 1]) == 6 ? 1 : 0;
-        }
-        Assert.Equal(2, left);
+        // Of the five goo tiles in the 5 x 5 round it, two are left.
+        Assert.Equal(2, Enumerable.Range(0, 25).Count(k => GlobalVariables.GetTileAt(75 + (k % 5), 5 + (k / 5)) == 6));
         Assert.Empty(Engine.Exceptions);
     }
 
