@@ -94,16 +94,16 @@ public class EmitterController : InteractableController
             //Emitter can change pulse
             pulse = Emitter.PulseType;
             // Each colour is one bit of the pulse byte, and the glyph shown follows its bit.
-            bool v = (pulse & Pulse.VOID) != 0;
+            bool voidPulse = (pulse & Pulse.VOID) != 0;
             bool red = (pulse & Pulse.RED) != 0;
             bool green = (pulse & Pulse.GREEN) != 0;
             bool blue = (pulse & Pulse.BLUE) != 0;
 
-            VoidGlyph.SetActive(v);
+            VoidGlyph.SetActive(voidPulse);
             RedGlyph.SetActive(red);
             GreenGlyph.SetActive(green);
             BlueGlyph.SetActive(blue);
-            glyphMaterial = GlobalVariables.GetColourMaterial(v, red, green, blue);
+            glyphMaterial = GlobalVariables.GetColourMaterial(voidPulse, red, green, blue);
             ReColourGlyths(glyphMaterial);
         }
     }
@@ -134,9 +134,9 @@ public class EmitterController : InteractableController
 
         SetupType();
 
-        foreach (var gameObject in PiecesForFade)
+        foreach (var piece in PiecesForFade)
         {
-            AddPieceToFade(gameObject.GetComponent<MeshRenderer>());
+            AddPieceToFade(piece.GetComponent<MeshRenderer>());
         }
 
         // Starts hidden; the piece appears later through ActivatePiece.
@@ -154,23 +154,23 @@ public class EmitterController : InteractableController
         glyphMaterial = GlobalVariables.GetColourMaterial(voidPulse, red, green, blue);
         ReColourGlyths(glyphMaterial);
 
-        byte newPower = pulse;
+        byte newPulse = pulse;
 
         // Clears the colour bits while keeping the other bits, such as direction, before adding
         // the new colours.
-        newPower &= Pulse.ZERO_COLOUR_PLUS_VOID;
+        newPulse &= Pulse.ZERO_COLOUR_PLUS_VOID;
 
         if (voidPulse)
-            newPower |= Pulse.VOID;
+            newPulse |= Pulse.VOID;
         if (red)
-            newPower |= Pulse.RED;
+            newPulse |= Pulse.RED;
         if (green)
-            newPower |= Pulse.GREEN;
+            newPulse |= Pulse.GREEN;
         if (blue)
-            newPower |= Pulse.BLUE;
+            newPulse |= Pulse.BLUE;
 
-        pulse = newPower;
-        Emitter.PulseType = newPower;
+        pulse = newPulse;
+        Emitter.PulseType = newPulse;
 
         int newTileValue = this.TileValue;
 
