@@ -677,12 +677,12 @@ public class LevelBuilder : MonoBehaviour
 
     private void CreateNodeDoor(int x, int y, int type)
     {
-        GameObject nodeStatus = Instantiate(NodeDoorPiece, new Vector3(x, -y, 0), Quaternion.identity);
-        nodeStatus.transform.SetParent(ParentObject.transform);
-        NodeDoorController NSC = nodeStatus.GetComponent<NodeDoorController>();
-        NSC.SetupPiece(x, y, false, false, type, InteractableController.PieceTypes.NODE_DOOR);
-        NSC.LinkToCorrectNode((type - 1) % 10);
-        GlobalVariables.AddInteractableControllerAt(x, y, NSC);
+        GameObject nodeDoor = Instantiate(NodeDoorPiece, new Vector3(x, -y, 0), Quaternion.identity);
+        nodeDoor.transform.SetParent(ParentObject.transform);
+        NodeDoorController NDC = nodeDoor.GetComponent<NodeDoorController>();
+        NDC.SetupPiece(x, y, false, false, type, InteractableController.PieceTypes.NODE_DOOR);
+        NDC.LinkToCorrectNode((type - 1) % 10);
+        GlobalVariables.AddInteractableControllerAt(x, y, NDC);
     }
 
     public void CreateLetter(int x, int y, int type)//X, Y, Letter to build, Total Time, Time to this letter
