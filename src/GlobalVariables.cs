@@ -2042,24 +2042,24 @@ public class GlobalVariables
 
     public static void CheckForFilterUpdate(int xLoc, int yLoc, bool rotate = false)
     {
-        Filter returnFilter = GetFilterAt(xLoc, yLoc);
+        Filter filter = GetFilterAt(xLoc, yLoc);
         Filter nextFilter = null;
-        if(returnFilter == null)
+        if(filter == null)
         {
             return;
         }
 
-        int[] nextLocation = GetNextFilterTileLoc(returnFilter);
+        int[] nextLocation = GetNextFilterTileLoc(filter);
         if (nextLocation.Length == 2)
         {
             nextFilter = GetFilterAt(nextLocation[0], nextLocation[1]);
-            if(nextFilter != null && nextFilter.inDirection == returnFilter.outDirection)
+            if(nextFilter != null && nextFilter.inDirection == filter.outDirection)
             {
                 nextFilter.colour = Pulse.NOTHING;
                 filterProcessList.Add(nextFilter);
             }
-            returnFilter.outDirection = DIRECTION.NONE;
-            filterProcessList.Add(returnFilter);
+            filter.outDirection = DIRECTION.NONE;
+            filterProcessList.Add(filter);
         }
         else if (!rotate)
         {
@@ -2068,30 +2068,30 @@ public class GlobalVariables
                 nextFilter = GetFilterAt(nextLocation[i], nextLocation[i + 1]);
                 if (nextFilter != null)
                 {
-                    if (nextFilter.yLoc < returnFilter.yLoc && nextFilter.inDirection == DIRECTION.UP)
+                    if (nextFilter.yLoc < filter.yLoc && nextFilter.inDirection == DIRECTION.UP)
                     {
                         nextFilter.colour = Pulse.NOTHING;
                         filterProcessList.Add(nextFilter);
                     }
-                    else if (nextFilter.xLoc > returnFilter.xLoc && nextFilter.inDirection == DIRECTION.RIGHT)
+                    else if (nextFilter.xLoc > filter.xLoc && nextFilter.inDirection == DIRECTION.RIGHT)
                     {
                         nextFilter.colour = Pulse.NOTHING;
                         filterProcessList.Add(nextFilter);
                     }
-                        else if (nextFilter.yLoc > returnFilter.yLoc && nextFilter.inDirection == DIRECTION.DOWN)
+                        else if (nextFilter.yLoc > filter.yLoc && nextFilter.inDirection == DIRECTION.DOWN)
                     {
                         nextFilter.colour = Pulse.NOTHING;
                         filterProcessList.Add(nextFilter);
                     }
-                            else if (nextFilter.xLoc < returnFilter.xLoc && nextFilter.inDirection == DIRECTION.LEFT)
+                            else if (nextFilter.xLoc < filter.xLoc && nextFilter.inDirection == DIRECTION.LEFT)
                     {
                         nextFilter.colour = Pulse.NOTHING;
                         filterProcessList.Add(nextFilter);
                     }
                 }
             }
-            returnFilter.outDirection = DIRECTION.NONE;
-            filterProcessList.Add(returnFilter);
+            filter.outDirection = DIRECTION.NONE;
+            filterProcessList.Add(filter);
         }
     }
 
@@ -2370,7 +2370,7 @@ public class GlobalVariables
                 byte remainingColour = filter.colour, newPrismColour = Pulse.NOTHING;
 
                 DIRECTION[] tempDirections = new DIRECTION[3];
-                int overhang = 0;
+                int locationIndex = 0;
                 if (filter.outDirection == DIRECTION.LEFTUPRIGHT)
                 {
                     tempDirections[0] = DIRECTION.LEFT;
@@ -2416,7 +2416,7 @@ public class GlobalVariables
                     tempDirections[1] = DIRECTION.UP;
                 }
 
-                while (overhang < nextLocations.Length)
+                while (locationIndex < nextLocations.Length)
                 {
                     if ((remainingColour & Pulse.RED) != 0)
                     {
@@ -2434,12 +2434,12 @@ public class GlobalVariables
                         remainingColour &= (byte)~Pulse.BLUE;
                     }
 
-                    if (GetFilterAt(nextLocations[overhang], nextLocations[overhang + 1]) == null)
+                    if (GetFilterAt(nextLocations[locationIndex], nextLocations[locationIndex + 1]) == null)
                     {
-                        newList.Add(new Filter(tempDirections[overhang / 2], DIRECTION.NONE, newPrismColour, nextLocations[overhang], nextLocations[overhang + 1], filter.distanceFromEmitter + 1));
+                        newList.Add(new Filter(tempDirections[locationIndex / 2], DIRECTION.NONE, newPrismColour, nextLocations[locationIndex], nextLocations[locationIndex + 1], filter.distanceFromEmitter + 1));
                     }
 
-                    overhang += 2;
+                    locationIndex += 2;
                 }
             }
         }
