@@ -194,7 +194,7 @@ public class TesseractController : MonoBehaviour
     void FindMirrorsForBoss()
     {
         // Check the surrounding area for mirrors
-        int num = 0;
+        int mirrorsFound = 0;
         // The array is always length 2. If fewer mirrors are found, the rest stay null, and
         // TriggerFinalBossSequenceAppearance then skips the animation.
         TrackTargets = new GameObject[2];
@@ -207,14 +207,14 @@ public class TesseractController : MonoBehaviour
                 // to 27 and y 43 to 55 inclusive.
                 if (GlobalVariables.GetTileAt(y, x) == 103 || GlobalVariables.GetTileAt(y, x) == 104)
                 {
-                    TrackTargets[num++] = GlobalVariables.GetInteractableControllerAt(y, x).gameObject;
+                    TrackTargets[mirrorsFound++] = GlobalVariables.GetInteractableControllerAt(y, x).gameObject;
                     Debug.Log("Mirror found: " + y + " | " + x + " - " + GlobalVariables.GetTileAt(y, x));
                 }
-                if (num == 2)
+                if (mirrorsFound == 2)
                     break;
             }
         }
-        Debug.Log("BOSS MIRRORS FOUND: " + num);
+        Debug.Log("BOSS MIRRORS FOUND: " + mirrorsFound);
     }
 
     public void TriggerBossAppearance(int tileX, int tileY)
