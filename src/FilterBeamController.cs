@@ -60,7 +60,7 @@ public class FilterBeamController : MonoBehaviour
         PrismMask.SetActive(false);
         // Glitch pieces show only at or beyond the maximum range, each turned by a random 0 to 45
         // degrees. The rotation adds to whatever the piece already has.
-        if ((float)filter.distanceFromEmitter >= GlobalVariables.maxFilterDistance)
+        if (filter.distanceFromEmitter >= GlobalVariables.maxFilterDistance)
         {
             GlitchParent.SetActive(true);
             foreach (GameObject g in GlitchPieces)
@@ -173,10 +173,10 @@ public class FilterBeamController : MonoBehaviour
             ExtendPiece.transform.eulerAngles = new Vector3(0, 0, -270f);
             extendX++;
         }
-        int temp = GlobalVariables.GetTileAt(extendX, extendY);
+        int neighbourTile = GlobalVariables.GetTileAt(extendX, extendY);
         // The extension is shown only when that neighbour's tile value falls strictly inside one
         // of these two ranges.
-        if ((temp > 200 && temp < 240) || (temp > 110 && temp < 120))
+        if ((neighbourTile > 200 && neighbourTile < 240) || (neighbourTile > 110 && neighbourTile < 120))
         {
             ExtendPiece.SetActive(true);
         }
