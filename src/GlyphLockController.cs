@@ -168,13 +168,13 @@ public class GlyphLockController:InteractableController
             // The glitches sit in row 2 in the same columns as the lock pieces. Only the first is
             // null-checked; the others are cast directly and must be GlitchControllers whenever it
             // is.
-            GlitchController G = (GlitchController)GlobalVariables.GetInteractableControllerAt(228, 2);
+            GlitchController firstGlitch = (GlitchController)GlobalVariables.GetInteractableControllerAt(228, 2);
 
             //Disable this and the other glitches
-            if (G != null)
+            if (firstGlitch != null)
             {
                 GlobalVariables.AC.PlayLogoClunk1();
-                G.DisableGlitch();
+                firstGlitch.DisableGlitch();
                 ((GlitchController)GlobalVariables.GetInteractableControllerAt(230, 2)).DisableGlitch();
                 ((GlitchController)GlobalVariables.GetInteractableControllerAt(232, 2)).DisableGlitch();
                 ((GlitchController)GlobalVariables.GetInteractableControllerAt(234, 2)).DisableGlitch();

@@ -314,32 +314,32 @@ public class HJEMController : InteractableController
     IEnumerator StartBurning()
     {
         burnActivated = true;
-        GlobalVariables.Location ctTile = new GlobalVariables.Location();
+        GlobalVariables.Location markerTile = new GlobalVariables.Location();
 
         if(TileValue == 185)
         {
             GlobalVariables.HJEMActive[0] = true;
-            ctTile = GlobalVariables.HJEMLocations[0];
+            markerTile = GlobalVariables.HJEMLocations[0];
         }
         else if(TileValue == 186)
         {
             GlobalVariables.HJEMActive[1] = true;
-            ctTile = GlobalVariables.HJEMLocations[1];
+            markerTile = GlobalVariables.HJEMLocations[1];
         }
         else if (TileValue == 187)
         {
             GlobalVariables.HJEMActive[2] = true;
-            ctTile = GlobalVariables.HJEMLocations[2];
+            markerTile = GlobalVariables.HJEMLocations[2];
         }
         else if (TileValue == 188)
         {
             GlobalVariables.HJEMActive[3] = true;
-            ctTile = GlobalVariables.HJEMLocations[3];
+            markerTile = GlobalVariables.HJEMLocations[3];
         }
-        // Lights up the matching marker tile. An x of 0 means no letter value matched and ctTile
+        // Lights up the matching marker tile. An x of 0 means no letter value matched and markerTile
         // was left at its default, so nothing is lit.
-        if(ctTile.x != 0 && !GlobalVariables.Prologue)
-            GlobalVariables.GetInteractableControllerAt(ctTile.x, ctTile.y).GetComponent<HJEMController>().TurnOnMarker();
+        if(markerTile.x != 0 && !GlobalVariables.Prologue)
+            GlobalVariables.GetInteractableControllerAt(markerTile.x, markerTile.y).GetComponent<HJEMController>().TurnOnMarker();
 
         UpdateColour(GlobalVariables.COLOUR.WHITE);
         float timeTaken = 0.2f;

@@ -96,8 +96,8 @@ public class MiniCannonController : InteractableController
     {
         // Compares squared distance, so the tesseract counts as close within a radius of about
         // 4.47 tiles (sqrt 20).
-        float test = Mathf.Pow(location.x - TileX, 2) + Mathf.Pow(location.y - TileY, 2);
-        if (test < 20.0f)
+        float squaredDistance = Mathf.Pow(location.x - TileX, 2) + Mathf.Pow(location.y - TileY, 2);
+        if (squaredDistance < 20.0f)
         {
             ShouldAttackTesseract = true;
             TesseractLocation = location;
