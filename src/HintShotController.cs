@@ -66,9 +66,9 @@ public class HintShotController : MonoBehaviour
         // instead of building it up again.
         if(!indicators[1].isEmitting)
         {
-            ParticleSystem.MainModule m = indicators[1].main;
-            m.startDelay = 0f;
-            m.prewarm = true;
+            ParticleSystem.MainModule main = indicators[1].main;
+            main.startDelay = 0f;
+            main.prewarm = true;
             indicators[1].Play();
         }
     }
@@ -93,9 +93,9 @@ public class HintShotController : MonoBehaviour
     {
         // Detaches the indicator and sets it to destroy itself once its particles finish, so the
         // marker fades out naturally instead of vanishing along with the shot.
-        ParticleSystem.MainModule m = indicators[1].main;
-        m.stopAction = ParticleSystemStopAction.Destroy;
-        m.loop = false;
+        ParticleSystem.MainModule main = indicators[1].main;
+        main.stopAction = ParticleSystemStopAction.Destroy;
+        main.loop = false;
         indicators[1].transform.SetParent(null);
         Destroy(gameObject);
     }

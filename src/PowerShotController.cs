@@ -174,35 +174,35 @@ public class PowerShotController : MonoBehaviour
         if (type != 0)
         {
             type--;
-            int i;
+            int glyphIndex;
             if (type >= 0)
             {
-                i = type;
+                glyphIndex = type;
                 disableGlitch = false;
             }
             else
             {
-                i = UnityEngine.Random.Range(0, 3);
+                glyphIndex = UnityEngine.Random.Range(0, 3);
             }
-            glyphs[i].SetActive(true);
-            Material m;
+            glyphs[glyphIndex].SetActive(true);
+            Material glyphColour;
             // Glyph indices map to colour materials: 0 uses material 1, 1 uses 2, and 2 uses 4.
-            if (i == 2)
+            if (glyphIndex == 2)
             {
-                m = GlobalVariables.colourMaterials[4];
+                glyphColour = GlobalVariables.colourMaterials[4];
             }
             else
             {
-                m = GlobalVariables.colourMaterials[i + 1];
+                glyphColour = GlobalVariables.colourMaterials[glyphIndex + 1];
             }
 
             foreach(MeshRenderer mr in toRecolour)
             {
-                mr.material = m;
+                mr.material = glyphColour;
             }
             tr = GetComponent<TrailRenderer>();
-            tr.startColor = m.color;
-            tr.endColor = m.color;
+            tr.startColor = glyphColour.color;
+            tr.endColor = glyphColour.color;
         }
         else
         {
