@@ -52,13 +52,11 @@ public class NodeStatusController : InteractableController
 
     public override void ActivatePiece()
     {
-        IEnumerator internalCoroutine = ActivatePieceCR(1.0f);
-        StartCoroutine(internalCoroutine);
+        StartCoroutine(ActivatePieceCR(1.0f));
     }
     public override void DeactivatePiece()
     {
-        IEnumerator internalCoroutine = DeactivatePieceCR(1.0f);
-        StartCoroutine(internalCoroutine);
+        StartCoroutine(DeactivatePieceCR(1.0f));
     }
 
     public override void CheatComplete()
