@@ -84,54 +84,54 @@ public class LetterController : MonoBehaviour {
     /// counter is scaled time, like the pauses that follow.
     /// </summary>
     private IEnumerator TurnOnLetter(int letterType, float delay) {
-        float totalTime = 0f;
+        float timeTaken = 0f;
 
-        while (totalTime < delay) {
-            totalTime += Time.deltaTime;
+        while (timeTaken < delay) {
+            timeTaken += Time.deltaTime;
             yield return null;
         }
 
-        totalTime = 0f;
+        timeTaken = 0f;
         if (letterType < letterParents.Length) {
             letterParents[letterType].SetActive(true);
         }
 
-        while (totalTime < 0.155f) {
-            totalTime += Time.deltaTime;
+        while (timeTaken < 0.155f) {
+            timeTaken += Time.deltaTime;
             yield return null;
         }
 
-        totalTime = 0f;
+        timeTaken = 0f;
         if (letterType < letterParents.Length) {
             letterParents[letterType].SetActive(false);
         }
 
-        while (totalTime < 0.035f) {
-            totalTime += Time.deltaTime;
+        while (timeTaken < 0.035f) {
+            timeTaken += Time.deltaTime;
             yield return null;
         }
 
-        totalTime = 0f;
+        timeTaken = 0f;
         if (letterType < letterParents.Length) {
             letterParents[letterType].SetActive(true);
         }
 
-        while (totalTime < 0.11f) {
-            totalTime += Time.deltaTime;
+        while (timeTaken < 0.11f) {
+            timeTaken += Time.deltaTime;
             yield return null;
         }
 
-        totalTime = 0f;
+        timeTaken = 0f;
         if (letterType < letterParents.Length) {
             letterParents[letterType].SetActive(false);
         }
 
-        while (totalTime < 0.7f) {
-            totalTime += Time.deltaTime;
+        while (timeTaken < 0.7f) {
+            timeTaken += Time.deltaTime;
             yield return null;
         }
 
-        totalTime = 0f;
+        timeTaken = 0f;
         if (letterType < letterParents.Length) {
             letterParents[letterType].SetActive(true);
         }
