@@ -612,12 +612,12 @@ public class TesseractController : MonoBehaviour
     }
     #endregion
     #region Power Bar Phase Changes
-    private void SearchForLocalGlitches(int TileX, int TileY)
+    private void SearchForLocalGlitches(int tileX, int tileY)
     {
         // Check that there are glitches in range
-        for(int y = TileY - 12; y < TileY + 12; y++)
+        for(int y = tileY - 12; y < tileY + 12; y++)
         {
-            for(int x = TileX - 12; x < TileX + 12; x++)
+            for(int x = tileX - 12; x < tileX + 12; x++)
             {
                 InteractableController ic = GlobalVariables.GetInteractableControllerAt(x, y);
                 if (ic != null && ic.PieceType == InteractableController.PieceTypes.GLITCH)
@@ -626,10 +626,10 @@ public class TesseractController : MonoBehaviour
         }
     }
 
-    public void EnableAllGlitches(int TileX, int TileY, PowerNodeController powerNode)
+    public void EnableAllGlitches(int tileX, int tileY, PowerNodeController powerNode)
     {
         // Collect the glitches near the tesseract
-        SearchForLocalGlitches(TileX, TileY);
+        SearchForLocalGlitches(tileX, tileY);
 
         // Pay off a bar
         StartCoroutine(DrainPowerNode(powerNode, 1.8f));
