@@ -194,7 +194,7 @@ public class TesseractController : MonoBehaviour
     void FindMirrorsForBoss()
     {
         // Check the surrounding area for mirrors
-        int num = 0;
+        int mirrorsFound = 0;
         // The array is always length 2. If fewer mirrors are found, the rest stay null, and
         // TriggerFinalBossSequenceAppearance then skips the animation.
         TrackTargets = new GameObject[2];
@@ -207,14 +207,14 @@ public class TesseractController : MonoBehaviour
                 // to 27 and y 43 to 55 inclusive.
                 if (GlobalVariables.GetTileAt(y, x) == 103 || GlobalVariables.GetTileAt(y, x) == 104)
                 {
-                    TrackTargets[num++] = GlobalVariables.GetInteractableControllerAt(y, x).gameObject;
+                    TrackTargets[mirrorsFound++] = GlobalVariables.GetInteractableControllerAt(y, x).gameObject;
                     Debug.Log("Mirror found: " + y + " | " + x + " - " + GlobalVariables.GetTileAt(y, x));
                 }
-                if (num == 2)
+                if (mirrorsFound == 2)
                     break;
             }
         }
-        Debug.Log("BOSS MIRRORS FOUND: " + num);
+        Debug.Log("BOSS MIRRORS FOUND: " + mirrorsFound);
     }
 
     public void TriggerBossAppearance(int tileX, int tileY)
@@ -612,12 +612,12 @@ public class TesseractController : MonoBehaviour
     }
     #endregion
     #region Power Bar Phase Changes
-    private void SearchForLocalGlitches(int TileX, int TileY)
+    private void SearchForLocalGlitches(int tileX, int tileY)
     {
         // Check that there are glitches in range
-        for(int y = TileY - 12; y < TileY + 12; y++)
+        for(int y = tileY - 12; y < tileY + 12; y++)
         {
-            for(int x = TileX - 12; x < TileX + 12; x++)
+            for(int x = tileX - 12; x < tileX + 12; x++)
             {
                 InteractableController ic = GlobalVariables.GetInteractableControllerAt(x, y);
                 if (ic != null && ic.PieceType == InteractableController.PieceTypes.GLITCH)
@@ -626,10 +626,10 @@ public class TesseractController : MonoBehaviour
         }
     }
 
-    public void EnableAllGlitches(int TileX, int TileY, PowerNodeController powerNode)
+    public void EnableAllGlitches(int tileX, int tileY, PowerNodeController powerNode)
     {
         // Collect the glitches near the tesseract
-        SearchForLocalGlitches(TileX, TileY);
+        SearchForLocalGlitches(tileX, tileY);
 
         // Pay off a bar
         StartCoroutine(DrainPowerNode(powerNode, 1.8f));
