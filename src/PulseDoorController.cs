@@ -139,7 +139,7 @@ public class PulseDoorController : InteractableController
             // Opening adds 1 to the value and closing takes 1 away, stepping between the closed
             // and open codes that the branch test above reads. The grid and filters are updated to
             // match.
-            TileValue = --TileValue;
+            --TileValue;
             GlobalVariables.SetTileAt(TileX, TileY, TileValue);
             GlobalVariables.CheckForFilterUpdate(TileX, TileY);
         }
@@ -149,7 +149,7 @@ public class PulseDoorController : InteractableController
             // twice; an inactive door, and the 318/319 doors, open at once.
             if (turningOff || secretOverride || !isActiveAndEnabled)
             {
-                TileValue = ++TileValue;
+                ++TileValue;
                 GlobalVariables.SetTileAt(TileX, TileY, TileValue);
                 GlobalVariables.CheckForFilterUpdate(TileX, TileY);
                 DoorPiece.gameObject.SetActive(false);
