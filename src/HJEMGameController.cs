@@ -25,9 +25,9 @@ public class HJEMGameController : MonoBehaviour
     private float barTime;
     private float patternTime;
 
-    private float timeUntilNextBeat;
-    private float timeUntilNextBar;
-    private float timeUntilNextPattern;
+    private float timeSinceLastBeat;
+    private float timeSinceLastBar;
+    private float timeSinceLastPattern;
 
     private bool beatThisFrame;
     private bool barThisFrame;
@@ -89,7 +89,7 @@ public class HJEMGameController : MonoBehaviour
 
         // All three counters start at zero, so the first beat, bar and pattern fire one full
         // period after the game starts.
-        timeUntilNextBeat = timeUntilNextBar = timeUntilNextPattern = 0.0f;
+        timeSinceLastBeat = timeSinceLastBar = timeSinceLastPattern = 0.0f;
 
         // Example: at 100 BPM a beat is 0.6 s, a 4-beat bar 2.4 s and a 3-bar pattern 7.2 s.
         beatTime = 60.0f / BPM;
@@ -519,25 +519,25 @@ public class HJEMGameController : MonoBehaviour
         beatThisFrame = false;
         barThisFrame = false;
         patternThisFrame = false;
-        timeUntilNextBeat += Time.deltaTime;
-        timeUntilNextBar += Time.deltaTime;
-        timeUntilNextPattern += Time.deltaTime;
+        timeSinceLastBeat += Time.deltaTime;
+        timeSinceLastBar += Time.deltaTime;
+        timeSinceLastPattern += Time.deltaTime;
 
         // Subtracting the period instead of zeroing keeps the overshoot, so the beat does not
         // drift from the music over time.
-        if (timeUntilNextBeat >= beatTime)
+        if (timeSinceLastBeat >= beatTime)
         {
-            timeUntilNextBeat -= beatTime;
+            timeSinceLastBeat -= beatTime;
             beatThisFrame = true;
         }
-        if (timeUntilNextBar >= barTime)
+        if (timeSinceLastBar >= barTime)
         {
-            timeUntilNextBar -= barTime;
+            timeSinceLastBar -= barTime;
             barThisFrame = true;
         }
-        if (timeUntilNextPattern >= patternTime)
+        if (timeSinceLastPattern >= patternTime)
         {
-            timeUntilNextPattern -= patternTime;
+            timeSinceLastPattern -= patternTime;
             patternThisFrame = true;
         }
     }
