@@ -154,39 +154,39 @@ public class HJEMGameController : MonoBehaviour
         }
         // Build index minus one: the result is below 3 for the early levels and above 3 for later
         // ones, and it picks which level bars fade after the first bar.
-        int buildIndex = GetBuildIndex();
+        int levelIndex = GetLevelIndex();
 
-        if(buildIndex < 3)
+        if(levelIndex < 3)
         {
           GameObject.Find("L3").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
 
-        if(buildIndex < 2)
+        if(levelIndex < 2)
         {
           GameObject.Find("L2").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
 
-        if(buildIndex < 1)
+        if(levelIndex < 1)
         {
           GameObject.Find("L1").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
-        if(buildIndex > 3)
+        if(levelIndex > 3)
         {
           GameObject.Find("L1").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
 
-        if(buildIndex > 4)
+        if(levelIndex > 4)
         {
           GameObject.Find("L2").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
     }
 
-    int GetBuildIndex()
+    int GetLevelIndex()
     {
         return SceneManager.GetActiveScene().buildIndex-1;
     }
@@ -399,11 +399,11 @@ public class HJEMGameController : MonoBehaviour
         if(levelCompleteTriggered == false)
         {
           levelCompleteTriggered = true;
-          int buildIndex = GetBuildIndex();
+          int levelIndex = GetLevelIndex();
 
           // Early levels close the mask straight away; later levels first play the completion
           // sound and a white flash.
-          if(buildIndex < 3)
+          if(levelIndex < 3)
           {
             Instantiate(crashObject);
             GameObject.Find("LoadMaskController").GetComponent<LoadMaskController>().CloseMask(SceneManager.GetActiveScene().buildIndex + 1);
