@@ -129,18 +129,18 @@ public class HJEMGameController : MonoBehaviour
         }
 
 
-        GameObject temp;
+        GameObject prompt;
         // Hides controller prompts that may not exist in every scene, so a missing object is
         // allowed.
-        temp = GameObject.Find("SwitchX");
-        if(temp != null)
+        prompt = GameObject.Find("SwitchX");
+        if(prompt != null)
         {
-            temp.SetActive(false);
+            prompt.SetActive(false);
         }
-        temp = GameObject.Find("StickIndicator");
-        if(temp != null)
+        prompt = GameObject.Find("StickIndicator");
+        if(prompt != null)
         {
-            temp.SetActive(false);
+            prompt.SetActive(false);
         }
 
         StartCoroutine(triggerBarFade(barTime));
@@ -241,10 +241,10 @@ public class HJEMGameController : MonoBehaviour
                 {
                     if (blocksToDrop.Count > 0)
                     {
-                        foreach (BlockController newBlock in blocksToDrop)
+                        foreach (BlockController block in blocksToDrop)
                         {
-                            droppingBlocks.Add(newBlock);
-                            newBlock.startDrop(this);
+                            droppingBlocks.Add(block);
+                            block.startDrop(this);
                         }
                         blocksToDrop.Clear();
                     }
@@ -470,22 +470,22 @@ public class HJEMGameController : MonoBehaviour
 
         // Falling blocks move as a group: if any one of them cannot move, none do. Queued blocks
         // always move.
-        foreach(BlockController newBlock in droppingBlocks)
+        foreach(BlockController block in droppingBlocks)
         {
-            canMoveLeft &= newBlock.canMoveLeft();
+            canMoveLeft &= block.canMoveLeft();
         }
 
         if(canMoveLeft)
         {
-            foreach(BlockController newBlock in droppingBlocks)
+            foreach(BlockController block in droppingBlocks)
             {
-                newBlock.moveLeft();
+                block.moveLeft();
             }
         }
 
-        foreach(BlockController newBlock in blocksToDrop)
+        foreach(BlockController block in blocksToDrop)
         {
-            newBlock.moveLeft();
+            block.moveLeft();
         }
     }
 
@@ -493,23 +493,23 @@ public class HJEMGameController : MonoBehaviour
     {
         bool canMoveRight = true;
 
-        foreach (BlockController newBlock in droppingBlocks)
+        foreach (BlockController block in droppingBlocks)
         {
-            canMoveRight &= newBlock.canMoveRight();
+            canMoveRight &= block.canMoveRight();
         }
 
         if (canMoveRight)
         {
-            foreach (BlockController newBlock in droppingBlocks)
+            foreach (BlockController block in droppingBlocks)
             {
-                newBlock.moveRight();
+                block.moveRight();
             }
 
         }
 
-        foreach (BlockController newBlock in blocksToDrop)
+        foreach (BlockController block in blocksToDrop)
         {
-            newBlock.moveRight();
+            block.moveRight();
         }
 
     }
@@ -544,9 +544,9 @@ public class HJEMGameController : MonoBehaviour
 
     void dropAllBlocksOneRing()
     {
-        foreach (BlockController newBlock in droppingBlocks)
+        foreach (BlockController block in droppingBlocks)
         {
-            newBlock.dropBlockOneRing();
+            block.dropBlockOneRing();
         }
 
     }
@@ -625,21 +625,21 @@ public class HJEMGameController : MonoBehaviour
             }
             else if (randval < 0.1) //1 BLOCK
             {
-                int startB = Random.Range(0, HJEMGlobalVariables.NUM_SIDES);
+                int singleSide = Random.Range(0, HJEMGlobalVariables.NUM_SIDES);
 
-                CreateSingleBlock(startB, Random.Range(1, 4), false);
+                CreateSingleBlock(singleSide, Random.Range(1, 4), false);
             }
             else //2 BLOCKS
             {
-                int startC = Random.Range(0, HJEMGlobalVariables.NUM_SIDES);
-                int extraC = startC + 1;
-                if (extraC >= HJEMGlobalVariables.NUM_SIDES)
+                int pairFirstSide = Random.Range(0, HJEMGlobalVariables.NUM_SIDES);
+                int pairSecondSide = pairFirstSide + 1;
+                if (pairSecondSide >= HJEMGlobalVariables.NUM_SIDES)
                 {
-                    extraC -= HJEMGlobalVariables.NUM_SIDES;
+                    pairSecondSide -= HJEMGlobalVariables.NUM_SIDES;
                 }
 
-                CreateSingleBlock(startC, Random.Range(1, 4), false);
-                CreateSingleBlock(extraC, Random.Range(1, 4), false);
+                CreateSingleBlock(pairFirstSide, Random.Range(1, 4), false);
+                CreateSingleBlock(pairSecondSide, Random.Range(1, 4), false);
             }
         }
 
@@ -648,7 +648,7 @@ public class HJEMGameController : MonoBehaviour
     IEnumerator CreateBlocks()
     {
         float delay = 1.5f;
-        float delay2 = 1.5f;
+        float rowDelay = 1.5f;
         float timer = 0;
         gameStarted = true;
         GameObject.Find("BasicBeat").GetComponent<AudioSource>().Play();
@@ -659,13 +659,13 @@ public class HJEMGameController : MonoBehaviour
             yield return null;
         }
 
-        for (int numBlocks = 0; numBlocks < 5; numBlocks++)
+        for (int row = 0; row < 5; row++)
         {
             for (int i = 0; i < HJEMGlobalVariables.NUM_SIDES; i++)
             {
                 // After the first few rows the tutorial leaves side 0 empty, so a gap is left at
                 // the top.
-                if(i == 0 && numBlocks > HJEMGlobalVariables.NUM_RINGS - 7)
+                if(i == 0 && row > HJEMGlobalVariables.NUM_RINGS - 7)
                 {
                     continue; //DON'T SPAWN TOP HOLE
                 }
@@ -678,7 +678,7 @@ public class HJEMGameController : MonoBehaviour
             }
 
             timer = 0;
-            while (timer < delay2)
+            while (timer < rowDelay)
             {
                 timer += Time.deltaTime;
                 yield return null;
