@@ -411,12 +411,12 @@ public class HJEMGameController : MonoBehaviour
           }
           else
           {
-            StartCoroutine(takeScreenshot());
+            StartCoroutine(flashAndLoadNextLevel());
           }
         }
     }
 
-    IEnumerator takeScreenshot()
+    IEnumerator flashAndLoadNextLevel()
     {
         gameStarted = false;
 
