@@ -165,9 +165,9 @@ public class BlockController : MonoBehaviour
             // Three or more connected blocks clear. Four blocks report 40 to BlocksDestroyed.
             if (surroundings.Count > 2)
             {
-                foreach (BlockController b in surroundings)
+                foreach (BlockController matchedBlock in surroundings)
                 {
-                    b.tellBlockToDestroy(10);
+                    matchedBlock.tellBlockToDestroy(10);
                 }
                 gameController.BlocksDestroyed(10 * surroundings.Count);
             }
@@ -208,30 +208,30 @@ public class BlockController : MonoBehaviour
         }
         currentBlocks.Add(this);
 
-        BlockController check;
+        BlockController neighbour;
 
-        check = HJEMGlobalVariables.GET_BLOCK_AT(curPos, curRing + 1);
-        if (check != null)
+        neighbour = HJEMGlobalVariables.GET_BLOCK_AT(curPos, curRing + 1);
+        if (neighbour != null)
         {
-            currentBlocks = check.GetSurroundingOfSameColour(currentBlocks, colour);
+            currentBlocks = neighbour.GetSurroundingOfSameColour(currentBlocks, colour);
         }
 
-        check = HJEMGlobalVariables.GET_BLOCK_AT(curPos, curRing - 1);
-        if (check != null)
+        neighbour = HJEMGlobalVariables.GET_BLOCK_AT(curPos, curRing - 1);
+        if (neighbour != null)
         {
-            currentBlocks = check.GetSurroundingOfSameColour(currentBlocks, colour);
+            currentBlocks = neighbour.GetSurroundingOfSameColour(currentBlocks, colour);
         }
 
-        check = HJEMGlobalVariables.GET_BLOCK_AT(curPos + 1, curRing);
-        if (check != null)
+        neighbour = HJEMGlobalVariables.GET_BLOCK_AT(curPos + 1, curRing);
+        if (neighbour != null)
         {
-            currentBlocks = check.GetSurroundingOfSameColour(currentBlocks, colour); ;
+            currentBlocks = neighbour.GetSurroundingOfSameColour(currentBlocks, colour); ;
         }
 
-        check = HJEMGlobalVariables.GET_BLOCK_AT(curPos - 1, curRing);
-        if (check != null)
+        neighbour = HJEMGlobalVariables.GET_BLOCK_AT(curPos - 1, curRing);
+        if (neighbour != null)
         {
-            currentBlocks = check.GetSurroundingOfSameColour(currentBlocks, colour);
+            currentBlocks = neighbour.GetSurroundingOfSameColour(currentBlocks, colour);
         }
 
         return currentBlocks;

@@ -65,7 +65,7 @@ public class HJEMGlobalVariables
 
     public static void DROP_ALL_BLOCKS()
     {
-        BlockController temp;
+        BlockController block;
 
         // Rings are visited from the inner ring outward, so inner blocks move before the blocks
         // above them.
@@ -73,10 +73,10 @@ public class HJEMGlobalVariables
         {
             for (int j = 0; j < NUM_SIDES; j++)
             {
-                temp = GET_BLOCK_AT(j, i);
-                if(temp != null)
+                block = GET_BLOCK_AT(j, i);
+                if(block != null)
                 {
-                    temp.dropBlockOneRing();
+                    block.dropBlockOneRing();
                 }
             }
         }
