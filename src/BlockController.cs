@@ -296,8 +296,7 @@ public class BlockController : MonoBehaviour
         };
         mesh.vertices = vertices;
 
-        int[] triangles = new int[] { 1, 2, 0, 1, 3, 2 };
-        mesh.triangles = triangles;
+        mesh.triangles = new int[] { 1, 2, 0, 1, 3, 2 };
         mesh.RecalculateNormals();
 
         // The glyph sits at the average of the four corners, at z -1.

@@ -115,7 +115,6 @@ public class LevelBuilderController : MonoBehaviour
 
         // Expects an object named GameController carrying HJEMGameController in the scene; Find
         // returns null otherwise.
-        GameObject GameController = GameObject.Find("GameController");
-        GameController.GetComponent<HJEMGameController>().StartBlocks();
+        GameObject.Find("GameController").GetComponent<HJEMGameController>().StartBlocks();
     }
 }
