@@ -107,9 +107,9 @@ public class LevelDestroyerController : MonoBehaviour
             for (int i = 0; i < 2; i++)
             {
                 int index = ringObjects.Count - 1;
-                GameObject temp = ringObjects[index];
+                GameObject ringObject = ringObjects[index];
                 ringObjects.RemoveAt(index);
-                Destroy(temp);
+                Destroy(ringObject);
             }
             timer = 0f;
             while (timer < ringDestroyGap)

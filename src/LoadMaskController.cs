@@ -63,14 +63,14 @@ public class LoadMaskController : MonoBehaviour
     
     IEnumerator AnimateCloseMask()
     {
-        float alpha = 0;
-        polygonMask.transform.localScale = new Vector3(alpha, alpha, 1);
+        float scale = 0;
+        polygonMask.transform.localScale = new Vector3(scale, scale, 1);
         // Scale rises by deltaTime each frame, so the close takes about one second regardless of
         // frame rate.
-        while (alpha < 1)
+        while (scale < 1)
         {
-            polygonMask.transform.localScale = new Vector3(alpha, alpha, 1);
-            alpha += Time.deltaTime;
+            polygonMask.transform.localScale = new Vector3(scale, scale, 1);
+            scale += Time.deltaTime;
             yield return null;
         }
         polygonMask.transform.localScale = new Vector3(1, 1, 1);
@@ -79,12 +79,12 @@ public class LoadMaskController : MonoBehaviour
 
     IEnumerator AnimateOpenMask()
     {
-        float alpha = 1;
-        polygonMask.transform.localScale = new Vector3(alpha, alpha, 1);
-        while (alpha > 0)
+        float scale = 1;
+        polygonMask.transform.localScale = new Vector3(scale, scale, 1);
+        while (scale > 0)
         {
-            polygonMask.transform.localScale = new Vector3(alpha, alpha, 1);
-            alpha -= Time.deltaTime;
+            polygonMask.transform.localScale = new Vector3(scale, scale, 1);
+            scale -= Time.deltaTime;
             yield return null;
         }
         polygonMask.transform.localScale = new Vector3(0f, 0f, 1);
