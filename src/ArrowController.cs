@@ -11,7 +11,7 @@ public class ArrowController : MonoBehaviour
     /// <summary>
     /// True while fading in towards the piece colour, false while fading back out.
     /// </summary>
-    private bool toWhite = true;
+    private bool towardPieceColour = true;
     private float countToDelay;
     private float lerpValue;
     // Start is called before the first frame update
@@ -33,7 +33,7 @@ public class ArrowController : MonoBehaviour
         // countToDelay is never reset, so once the delay passes the arrow keeps blinking for good.
         if (countToDelay >= delayTime)
         {
-            if (toWhite)
+            if (towardPieceColour)
             {
                 // One fade takes about one second. lerpValue can overshoot 1 or 0 by a frame's
                 // deltaTime, which Color32.Lerp clamps.
@@ -42,7 +42,7 @@ public class ArrowController : MonoBehaviour
 
                 if (lerpValue >= 1)
                 {
-                    toWhite = false;
+                    towardPieceColour = false;
                 }
             }
             else
@@ -51,7 +51,7 @@ public class ArrowController : MonoBehaviour
                 assignedMaterial.color = Color32.Lerp(HJEMGlobalVariables.BACKGROUND_COLOUR, HJEMGlobalVariables.pieceColours[pieceColour], lerpValue);
                 if (lerpValue <= 0)
                 {
-                    toWhite = true;
+                    towardPieceColour = true;
                 }
             }
         }
