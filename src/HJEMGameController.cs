@@ -25,9 +25,9 @@ public class HJEMGameController : MonoBehaviour
     private float barTime;
     private float patternTime;
 
-    private float timeUntilNextBeat;
-    private float timeUntilNextBar;
-    private float timeUntilNextPattern;
+    private float timeSinceLastBeat;
+    private float timeSinceLastBar;
+    private float timeSinceLastPattern;
 
     private bool beatThisFrame;
     private bool barThisFrame;
@@ -89,7 +89,7 @@ public class HJEMGameController : MonoBehaviour
 
         // All three counters start at zero, so the first beat, bar and pattern fire one full
         // period after the game starts.
-        timeUntilNextBeat = timeUntilNextBar = timeUntilNextPattern = 0.0f;
+        timeSinceLastBeat = timeSinceLastBar = timeSinceLastPattern = 0.0f;
 
         // Example: at 100 BPM a beat is 0.6 s, a 4-beat bar 2.4 s and a 3-bar pattern 7.2 s.
         beatTime = 60.0f / BPM;
@@ -129,18 +129,18 @@ public class HJEMGameController : MonoBehaviour
         }
 
 
-        GameObject temp;
+        GameObject prompt;
         // Hides controller prompts that may not exist in every scene, so a missing object is
         // allowed.
-        temp = GameObject.Find("SwitchX");
-        if(temp != null)
+        prompt = GameObject.Find("SwitchX");
+        if(prompt != null)
         {
-            temp.SetActive(false);
+            prompt.SetActive(false);
         }
-        temp = GameObject.Find("StickIndicator");
-        if(temp != null)
+        prompt = GameObject.Find("StickIndicator");
+        if(prompt != null)
         {
-            temp.SetActive(false);
+            prompt.SetActive(false);
         }
 
         StartCoroutine(triggerBarFade(barTime));
@@ -154,39 +154,39 @@ public class HJEMGameController : MonoBehaviour
         }
         // Build index minus one: the result is below 3 for the early levels and above 3 for later
         // ones, and it picks which level bars fade after the first bar.
-        int buildIndex = GetBuildIndex();
+        int levelIndex = GetLevelIndex();
 
-        if(buildIndex < 3)
+        if(levelIndex < 3)
         {
           GameObject.Find("L3").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
 
-        if(buildIndex < 2)
+        if(levelIndex < 2)
         {
           GameObject.Find("L2").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
 
-        if(buildIndex < 1)
+        if(levelIndex < 1)
         {
           GameObject.Find("L1").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
-        if(buildIndex > 3)
+        if(levelIndex > 3)
         {
           GameObject.Find("L1").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
 
-        if(buildIndex > 4)
+        if(levelIndex > 4)
         {
           GameObject.Find("L2").GetComponent<FadeBar>().fadeBar(beatTime);
 
         }
     }
 
-    int GetBuildIndex()
+    int GetLevelIndex()
     {
         return SceneManager.GetActiveScene().buildIndex-1;
     }
@@ -241,10 +241,10 @@ public class HJEMGameController : MonoBehaviour
                 {
                     if (blocksToDrop.Count > 0)
                     {
-                        foreach (BlockController newBlock in blocksToDrop)
+                        foreach (BlockController block in blocksToDrop)
                         {
-                            droppingBlocks.Add(newBlock);
-                            newBlock.startDrop(this);
+                            droppingBlocks.Add(block);
+                            block.startDrop(this);
                         }
                         blocksToDrop.Clear();
                     }
@@ -399,11 +399,11 @@ public class HJEMGameController : MonoBehaviour
         if(levelCompleteTriggered == false)
         {
           levelCompleteTriggered = true;
-          int buildIndex = GetBuildIndex();
+          int levelIndex = GetLevelIndex();
 
           // Early levels close the mask straight away; later levels first play the completion
           // sound and a white flash.
-          if(buildIndex < 3)
+          if(levelIndex < 3)
           {
             Instantiate(crashObject);
             GameObject.Find("LoadMaskController").GetComponent<LoadMaskController>().CloseMask(SceneManager.GetActiveScene().buildIndex + 1);
@@ -411,12 +411,12 @@ public class HJEMGameController : MonoBehaviour
           }
           else
           {
-            StartCoroutine(takeScreenshot());
+            StartCoroutine(flashAndLoadNextLevel());
           }
         }
     }
 
-    IEnumerator takeScreenshot()
+    IEnumerator flashAndLoadNextLevel()
     {
         gameStarted = false;
 
@@ -470,22 +470,22 @@ public class HJEMGameController : MonoBehaviour
 
         // Falling blocks move as a group: if any one of them cannot move, none do. Queued blocks
         // always move.
-        foreach(BlockController newBlock in droppingBlocks)
+        foreach(BlockController block in droppingBlocks)
         {
-            canMoveLeft &= newBlock.canMoveLeft();
+            canMoveLeft &= block.canMoveLeft();
         }
 
         if(canMoveLeft)
         {
-            foreach(BlockController newBlock in droppingBlocks)
+            foreach(BlockController block in droppingBlocks)
             {
-                newBlock.moveLeft();
+                block.moveLeft();
             }
         }
 
-        foreach(BlockController newBlock in blocksToDrop)
+        foreach(BlockController block in blocksToDrop)
         {
-            newBlock.moveLeft();
+            block.moveLeft();
         }
     }
 
@@ -493,23 +493,23 @@ public class HJEMGameController : MonoBehaviour
     {
         bool canMoveRight = true;
 
-        foreach (BlockController newBlock in droppingBlocks)
+        foreach (BlockController block in droppingBlocks)
         {
-            canMoveRight &= newBlock.canMoveRight();
+            canMoveRight &= block.canMoveRight();
         }
 
         if (canMoveRight)
         {
-            foreach (BlockController newBlock in droppingBlocks)
+            foreach (BlockController block in droppingBlocks)
             {
-                newBlock.moveRight();
+                block.moveRight();
             }
 
         }
 
-        foreach (BlockController newBlock in blocksToDrop)
+        foreach (BlockController block in blocksToDrop)
         {
-            newBlock.moveRight();
+            block.moveRight();
         }
 
     }
@@ -519,34 +519,34 @@ public class HJEMGameController : MonoBehaviour
         beatThisFrame = false;
         barThisFrame = false;
         patternThisFrame = false;
-        timeUntilNextBeat += Time.deltaTime;
-        timeUntilNextBar += Time.deltaTime;
-        timeUntilNextPattern += Time.deltaTime;
+        timeSinceLastBeat += Time.deltaTime;
+        timeSinceLastBar += Time.deltaTime;
+        timeSinceLastPattern += Time.deltaTime;
 
         // Subtracting the period instead of zeroing keeps the overshoot, so the beat does not
         // drift from the music over time.
-        if (timeUntilNextBeat >= beatTime)
+        if (timeSinceLastBeat >= beatTime)
         {
-            timeUntilNextBeat -= beatTime;
+            timeSinceLastBeat -= beatTime;
             beatThisFrame = true;
         }
-        if (timeUntilNextBar >= barTime)
+        if (timeSinceLastBar >= barTime)
         {
-            timeUntilNextBar -= barTime;
+            timeSinceLastBar -= barTime;
             barThisFrame = true;
         }
-        if (timeUntilNextPattern >= patternTime)
+        if (timeSinceLastPattern >= patternTime)
         {
-            timeUntilNextPattern -= patternTime;
+            timeSinceLastPattern -= patternTime;
             patternThisFrame = true;
         }
     }
 
     void dropAllBlocksOneRing()
     {
-        foreach (BlockController newBlock in droppingBlocks)
+        foreach (BlockController block in droppingBlocks)
         {
-            newBlock.dropBlockOneRing();
+            block.dropBlockOneRing();
         }
 
     }
@@ -625,21 +625,21 @@ public class HJEMGameController : MonoBehaviour
             }
             else if (randval < 0.1) //1 BLOCK
             {
-                int startB = Random.Range(0, HJEMGlobalVariables.NUM_SIDES);
+                int singleSide = Random.Range(0, HJEMGlobalVariables.NUM_SIDES);
 
-                CreateSingleBlock(startB, Random.Range(1, 4), false);
+                CreateSingleBlock(singleSide, Random.Range(1, 4), false);
             }
             else //2 BLOCKS
             {
-                int startC = Random.Range(0, HJEMGlobalVariables.NUM_SIDES);
-                int extraC = startC + 1;
-                if (extraC >= HJEMGlobalVariables.NUM_SIDES)
+                int pairFirstSide = Random.Range(0, HJEMGlobalVariables.NUM_SIDES);
+                int pairSecondSide = pairFirstSide + 1;
+                if (pairSecondSide >= HJEMGlobalVariables.NUM_SIDES)
                 {
-                    extraC -= HJEMGlobalVariables.NUM_SIDES;
+                    pairSecondSide -= HJEMGlobalVariables.NUM_SIDES;
                 }
 
-                CreateSingleBlock(startC, Random.Range(1, 4), false);
-                CreateSingleBlock(extraC, Random.Range(1, 4), false);
+                CreateSingleBlock(pairFirstSide, Random.Range(1, 4), false);
+                CreateSingleBlock(pairSecondSide, Random.Range(1, 4), false);
             }
         }
 
@@ -648,7 +648,7 @@ public class HJEMGameController : MonoBehaviour
     IEnumerator CreateBlocks()
     {
         float delay = 1.5f;
-        float delay2 = 1.5f;
+        float rowDelay = 1.5f;
         float timer = 0;
         gameStarted = true;
         GameObject.Find("BasicBeat").GetComponent<AudioSource>().Play();
@@ -659,13 +659,13 @@ public class HJEMGameController : MonoBehaviour
             yield return null;
         }
 
-        for (int numBlocks = 0; numBlocks < 5; numBlocks++)
+        for (int row = 0; row < 5; row++)
         {
             for (int i = 0; i < HJEMGlobalVariables.NUM_SIDES; i++)
             {
                 // After the first few rows the tutorial leaves side 0 empty, so a gap is left at
                 // the top.
-                if(i == 0 && numBlocks > HJEMGlobalVariables.NUM_RINGS - 7)
+                if(i == 0 && row > HJEMGlobalVariables.NUM_RINGS - 7)
                 {
                     continue; //DON'T SPAWN TOP HOLE
                 }
@@ -678,7 +678,7 @@ public class HJEMGameController : MonoBehaviour
             }
 
             timer = 0;
-            while (timer < delay2)
+            while (timer < rowDelay)
             {
                 timer += Time.deltaTime;
                 yield return null;
