@@ -225,7 +225,7 @@ public class BlockController : MonoBehaviour
         neighbour = HJEMGlobalVariables.GET_BLOCK_AT(curPos + 1, curRing);
         if (neighbour != null)
         {
-            currentBlocks = neighbour.GetSurroundingOfSameColour(currentBlocks, colour); ;
+            currentBlocks = neighbour.GetSurroundingOfSameColour(currentBlocks, colour);
         }
 
         neighbour = HJEMGlobalVariables.GET_BLOCK_AT(curPos - 1, curRing);
