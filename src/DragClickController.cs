@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Highlights a draggable item green when it can shake and red when it cannot, and greys it when
+/// Highlights a draggable item green when its option is on and red when it is not, and greys it when
 /// not selected.
 /// </summary>
 public class DragClickController : MonoBehaviour
@@ -14,7 +14,7 @@ public class DragClickController : MonoBehaviour
     public float shake = 0.1f;
     Vector3 startPos;
     private float timeCounter;
-    private bool activeShake;
+    private bool optionOn;
 
     // Start is called before the first frame update
     private void Start()
@@ -28,9 +28,9 @@ public class DragClickController : MonoBehaviour
     }
 
 
-    public void SetupGlitchItem(bool activeShake)
+    public void SetupDragClickItem(bool optionOn)
     {
-        this.activeShake = activeShake;
+        this.optionOn = optionOn;
     }
 
     public void SelectItem(bool selected)
@@ -48,9 +48,9 @@ public class DragClickController : MonoBehaviour
         }
         if (selected)
         {
-            // activeShake comes from SetupGlitchItem and must be set before the first SelectItem
+            // optionOn comes from SetupDragClickItem and must be set before the first SelectItem
             // call to get the right colour.
-            if (activeShake)
+            if (optionOn)
             {
                 Highlight.material = Green;
                 Cross1.material = Selected;

@@ -15,7 +15,7 @@ public class GlitchUIController : MonoBehaviour {
 	public float shake = 0.1f;
 	private Vector3 startPos;
 	private float timeCounter = 0;
-	private bool activeShake;
+	private bool optionOn;
 
 	void Start() {
 		
@@ -29,9 +29,9 @@ public class GlitchUIController : MonoBehaviour {
 	/// The flag doubles as "selectable": when true the cross is hidden and selection shows green,
 	/// when false the cross stays visible and selection turns it red.
 	/// </summary>
-	public void SetupGlitchItem(bool activeShake) {
-		this.activeShake = activeShake;
-		if(this.activeShake) {
+	public void SetupGlitchItem(bool optionOn) {
+		this.optionOn = optionOn;
+		if(this.optionOn) {
 			CrossItem.SetActive(false);
 		} else {
 			CrossItem.SetActive(true);
@@ -46,7 +46,7 @@ public class GlitchUIController : MonoBehaviour {
 			Green = GlobalVariables.GetColourMaterial(false, false, true, false, false);
 		}
 		if(selected) {
-			if(activeShake) {
+			if(optionOn) {
 				Highlight.material = Green;
 				Cross1.material = Disabled;
 				Cross2.material = Disabled;

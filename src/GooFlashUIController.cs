@@ -17,7 +17,7 @@ public class GooFlashUIController : MonoBehaviour
 
     Vector3 startPos;
     float timeCounter = 0;
-    bool activeShake;
+    bool optionOn;
 
     void Start()
     {
@@ -28,12 +28,12 @@ public class GooFlashUIController : MonoBehaviour
     }
 
     //SETUP UI
-    public void SetupGlitchItem(bool activeShake)
+    public void SetupGooFlashItem(bool optionOn)
     {
-        // Kept for SelectItem: shaking items highlight green, the others red with the cross shown.
-        this.activeShake = activeShake;
+        // Kept for SelectItem: on items highlight green, the others red with the cross shown.
+        this.optionOn = optionOn;
 
-        if (activeShake)
+        if (optionOn)
         {
             CrossItem.SetActive(false);
         }
@@ -55,7 +55,7 @@ public class GooFlashUIController : MonoBehaviour
 
         if(selected)
         {
-            if (activeShake)
+            if (optionOn)
             {
                 Highlight.material = Green;
                 Cross1.material = Disabled;
@@ -70,7 +70,7 @@ public class GooFlashUIController : MonoBehaviour
         }
         else
         {
-            // When deselected, all three renderers fall back to Disabled whatever the shake state.
+            // When deselected, all three renderers fall back to Disabled whatever the option state.
             Highlight.material = Disabled;
             Cross1.material = Disabled;
             Cross2.material = Disabled;

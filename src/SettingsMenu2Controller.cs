@@ -261,34 +261,34 @@ public class SettingsMenu2Controller : MonoBehaviour
                     case 21:
                         toSpawn = Instantiate(GooFlashUI, Root.transform);
                         GooFlashControllers[0] = toSpawn.GetComponent<GooFlashUIController>();
-                        GooFlashControllers[0].SetupGlitchItem(false);
+                        GooFlashControllers[0].SetupGooFlashItem(false);
                         break;
                     case 23:
                         toSpawn = Instantiate(GooFlashUI, Root.transform);
                         GooFlashControllers[1] = toSpawn.GetComponent<GooFlashUIController>();
-                        GooFlashControllers[1].SetupGlitchItem(true);
+                        GooFlashControllers[1].SetupGooFlashItem(true);
                         break;
 
                     case 25:
                         toSpawn = Instantiate(VHSUI, Root.transform);
                         VHSUIControllers[0] = toSpawn.GetComponent<VHSUIController>();
-                        VHSUIControllers[0].SetupGlitchItem(false);
+                        VHSUIControllers[0].SetupVHSItem(false);
                         break;
                     case 27:
                         toSpawn = Instantiate(VHSUI, Root.transform);
                         VHSUIControllers[1] = toSpawn.GetComponent<VHSUIController>();
-                        VHSUIControllers[1].SetupGlitchItem(true);
+                        VHSUIControllers[1].SetupVHSItem(true);
                         break;
 
                     case 26:
                         toSpawn = Instantiate(DblClick, Root.transform);
                         DragClickControllers[0] = toSpawn.GetComponent<DragClickController>();
-                        DragClickControllers[0].SetupGlitchItem(true);
+                        DragClickControllers[0].SetupDragClickItem(true);
                         break;
                     case 28:
                         toSpawn = Instantiate(DragClick, Root.transform);
                         DragClickControllers[1] = toSpawn.GetComponent<DragClickController>();
-                        DragClickControllers[1].SetupGlitchItem(true);
+                        DragClickControllers[1].SetupDragClickItem(true);
                         break;
 
                     // Codes 31, 38 and 33 fill surround slots 2, 1 and 0, so the slot number

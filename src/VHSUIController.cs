@@ -12,7 +12,7 @@ public class VHSUIController : MonoBehaviour
     Vector3 startPos;
     float timeCounter = 0;
 
-    bool activeShake = false;
+    bool optionOn = false;
 
     // Start is called before the first frame update
     void Start()
@@ -24,11 +24,11 @@ public class VHSUIController : MonoBehaviour
     {
     }
  
-    public void SetupGlitchItem(bool activeShake)
+    public void SetupVHSItem(bool optionOn)
     {
-        this.activeShake = activeShake;
-        // A shaking item hides the cross; a still item shows the cross and hides its VHS item.
-        if (activeShake)
+        this.optionOn = optionOn;
+        // An on item hides the cross; an off item shows the cross and hides its VHS item.
+        if (optionOn)
         {
             CrossItem.SetActive(false);
         }
@@ -50,9 +50,9 @@ public class VHSUIController : MonoBehaviour
 
         if (selected)
         {
-            // Selected shaking items highlight green with a disabled cross; still items turn
+            // Selected on items highlight green with a disabled cross; off items turn
             // highlight and cross red.
-            if (activeShake)
+            if (optionOn)
             {
                 Highlight.material = Green;
                 Cross1.material = Disabled;
