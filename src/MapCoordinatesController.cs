@@ -12,8 +12,8 @@ public class MapCoordinatesController : MonoBehaviour
 
     private int numSkipsX = -1;
     private int numSkipsY = -1;
-    private int speedoX;
-    private int speedoY;
+    private int readoutX;
+    private int readoutY;
 
     private int delayCounter = 0;
     private int targetX;
@@ -42,8 +42,8 @@ public class MapCoordinatesController : MonoBehaviour
         {
             if (numSkipsX == -1)
             {
-                speedoX = GlobalVariables.currentScreenX;
-                speedoY = GlobalVariables.currentScreenY;
+                readoutX = GlobalVariables.currentScreenX;
+                readoutY = GlobalVariables.currentScreenY;
                 targetX = GlobalVariables.targetScreenX;
                 targetY = GlobalVariables.targetScreenY;
                 // Each axis gets one extra step past its target; this last step moves the readout
@@ -58,43 +58,43 @@ public class MapCoordinatesController : MonoBehaviour
             {
                 // Counts only upward and wraps past 17 back to 0, so a lower target is reached by
                 // going round the loop.
-                if (speedoX != targetX)
+                if (readoutX != targetX)
                 {
-                    speedoX++;
+                    readoutX++;
                 }
                 else
                 {
                     if (numSkipsX > 0)
                     {
-                        speedoX++;
+                        readoutX++;
                         numSkipsX--;
                     }
                 }
 
-                if (speedoY != targetY)
+                if (readoutY != targetY)
                 {
-                    speedoY++;
+                    readoutY++;
                 }
                 else
                 {
                     if (numSkipsY > 0)
                     {
-                        speedoY++;
+                        readoutY++;
                         numSkipsY--;
                     }
                 }
 
-                if (speedoX > 17)
+                if (readoutX > 17)
                 {
-                    speedoX = 0;
+                    readoutX = 0;
                 }
 
-                if (speedoY > 17)
+                if (readoutY > 17)
                 {
-                    speedoY = 0;
+                    readoutY = 0;
                 }
 
-                UpdatePulseByLocation(speedoX, speedoY);
+                UpdatePulseByLocation(readoutX, readoutY);
             }
         }
     }
@@ -116,12 +116,12 @@ public class MapCoordinatesController : MonoBehaviour
     {
         int[] digits = new int[4] { 0, 0, 0, 0 };              
         int count = 0;
-        int realPos;                                            // the current value mod 16
+        int digit;                                              // the current value mod 16
         while (x > 0)                                        // Standard decimal to base-16 conversion of x.
         {
-            realPos = (x % 16);
-            x = 0 + (int)Mathf.Floor((float)x / 16);
-            digits[count++] = realPos;
+            digit = (x % 16);
+            x = (int)Mathf.Floor((float)x / 16);
+            digits[count++] = digit;
         }
         SetDigit(ColourGlyphsTopLevel[0], ColourGlyphsTopLevel[1], digits[0]);
         SetDigit(ColourGlyphsTopLevel[2], null, digits[1]);
@@ -131,9 +131,9 @@ public class MapCoordinatesController : MonoBehaviour
         count = 0;
         while (y > 0)                                        // Same as the x loop
         {
-            realPos = (y % 16);
-            y = 0 + (int)Mathf.Floor((float)y / 16);
-            digits[count++] = realPos;
+            digit = (y % 16);
+            y = (int)Mathf.Floor((float)y / 16);
+            digits[count++] = digit;
         }
         // Glyph 3 is never set here, so the y readout uses glyphs 4, 5 and 6.
         SetDigit(ColourGlyphsTopLevel[4], ColourGlyphsTopLevel[5], digits[0]);
@@ -153,9 +153,9 @@ public class MapCoordinatesController : MonoBehaviour
             SetGlyphToColour(Pulse.VOID, bigDigit);
             return;
         }
-        int colour = (value - 1) % 3;
-        int mod = Mathf.FloorToInt((float)((value - 1) / 3));
-        switch (colour)
+        int smallValue = (value - 1) % 3;
+        int bigValue = Mathf.FloorToInt((value - 1) / 3);
+        switch (smallValue)
         {
             case 0:
                 SetGlyphToColour(Pulse.RED, smallDigit);
@@ -170,7 +170,7 @@ public class MapCoordinatesController : MonoBehaviour
                 SetGlyphToColour(Pulse.VOID, smallDigit);
                 break;
         }
-        switch (mod)
+        switch (bigValue)
         {
             case 0:
                 SetGlyphToColour(Pulse.VOID, bigDigit);

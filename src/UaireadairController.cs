@@ -37,20 +37,20 @@ public class UaireadairController : MonoBehaviour
     /// <summary>
     /// Update the light configuration to match a change in pulse
     /// </summary>
-    void UpdatePulseByTime(int numBeats)
+    void UpdatePulseByTime(int numBars)
     {
         // Eight base-16 digits are kept, but only the lowest five are shown; e.g. 37 bars gives
         // digits 5 and 2.
         int[] digitsInBase16 = new int[8];
-        int curr;
+        int digit;
         int idx = 0;
         
         // With zero bars the loop is skipped and every digit stays 0, so all glyphs go void.
-        while (numBeats > 0)
+        while (numBars > 0)
         {
-            curr = numBeats % 16;
-            numBeats = Mathf.FloorToInt(numBeats/16);
-            digitsInBase16[idx++] = curr;
+            digit = numBars % 16;
+            numBars = Mathf.FloorToInt(numBars/16);
+            digitsInBase16[idx++] = digit;
         }
         
         SetDigit(ColourGlyphsTopLevel[0], ColourGlyphsTopLevel[1], digitsInBase16[0]);
