@@ -23,15 +23,15 @@ public class PauseIconController : MonoBehaviour
     {
         // Fade-to-white pieces begin hidden and are only switched on partway through FadeIn, after
         // the black pass ends.
-        foreach(MeshRenderer i in FadeToWhite)
+        foreach(MeshRenderer mr in FadeToWhite)
         {
-            i.material.color = new Color32(0, 0, 0, 1);
-            i.gameObject.SetActive(false);
+            mr.material.color = new Color32(0, 0, 0, 1);
+            mr.gameObject.SetActive(false);
         }
 
-        foreach(MeshRenderer i in FadeToBlack)
+        foreach(MeshRenderer mr in FadeToBlack)
         {
-            i.material.color = new Color32(0, 0, 0, 0);
+            mr.material.color = new Color32(0, 0, 0, 0);
         }
 
         // Subscribed here and removed in OnDestroy, so a destroyed icon stays off the event list.
@@ -74,10 +74,10 @@ public class PauseIconController : MonoBehaviour
 
     public void SetWhiteInstant()
     {
-        foreach (MeshRenderer i in FadeToWhite)
+        foreach (MeshRenderer mr in FadeToWhite)
         {
-            i.material = GlobalVariables.glyphMaterial;
-            i.gameObject.SetActive(true);
+            mr.material = GlobalVariables.glyphMaterial;
+            mr.gameObject.SetActive(true);
         }
     }
 
@@ -94,7 +94,7 @@ public class PauseIconController : MonoBehaviour
         GlobalVariables.PauseMenuOpen = false;
         FadeNotDone = true;
         float timeTaken = 0.0f;
-        float i = 0.0f;
+        float percent = 0.0f;
 
         // CanPause stays false until the whole fade-in completes, at the end of this coroutine.
         yield return new WaitForSeconds(delay);
@@ -102,11 +102,11 @@ public class PauseIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            i = timeTaken / fadeToBlackTime;
+            percent = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer mr in FadeToBlack)
             {
-                mr.material.color = new Color(0.0f, 0.0f, 0.0f, Easing.linear(i));
+                mr.material.color = new Color(0.0f, 0.0f, 0.0f, Easing.linear(percent));
             }
 
             yield return null;
@@ -122,7 +122,7 @@ public class PauseIconController : MonoBehaviour
         /* fade-to-white fades out! Only the final shade is actually white. */
 
         timeTaken = 0.0f;
-        i = 0.0f;
+        percent = 0.0f;
 
         foreach(MeshRenderer mr in FadeToWhite)
         {
@@ -138,13 +138,13 @@ public class PauseIconController : MonoBehaviour
         while (timeTaken < fadeToWhiteTime)
         {
             timeTaken += Time.deltaTime;
-            i = timeTaken / fadeToWhiteTime;
+            percent = timeTaken / fadeToWhiteTime;
 
             foreach (MeshRenderer mr in FadeToWhite)
             {
                 // Each channel follows its own curve, so partway through the shade is tinted; only
-                // at i = 1 do all three reach white.
-                mr.material.color = new Color(Easing.easeOutQuin(i), Easing.easeOutCubic(i), Easing.linear(i));
+                // at percent = 1 do all three reach white.
+                mr.material.color = new Color(Easing.easeOutQuin(percent), Easing.easeOutCubic(percent), Easing.linear(percent));
             }
 
             yield return null;
@@ -165,7 +165,7 @@ public class PauseIconController : MonoBehaviour
         CanPause = false;
 
         float timeTaken = 0.0f;
-        float i = 0.0f;
+        float percent = 0.0f;
 
         yield return new WaitForSeconds(delay);
 
@@ -174,20 +174,20 @@ public class PauseIconController : MonoBehaviour
         while (timeTaken < fadeToWhiteTime)
         {
             timeTaken += Time.deltaTime;
-            i = timeTaken / fadeToWhiteTime;
+            percent = timeTaken / fadeToWhiteTime;
 
             foreach (MeshRenderer mr in FadeToWhite)
             {
                 // Reverses the fade-in curves with the matching ease-in forms, starting from white
                 // and ending at black.
-                mr.material.color = new Color(1.0f - Easing.easeInQuin(i), 1.0f - Easing.easeInCubic(i), 1.0f - Easing.linear(i));
+                mr.material.color = new Color(1.0f - Easing.easeInQuin(percent), 1.0f - Easing.easeInCubic(percent), 1.0f - Easing.linear(percent));
             }
 
             yield return null;
         }
 
         timeTaken = 0.0f;
-        i = 0.0f;
+        percent = 0.0f;
 
         foreach (MeshRenderer mr in FadeToWhite)
         {
@@ -197,11 +197,11 @@ public class PauseIconController : MonoBehaviour
         while (timeTaken < fadeToBlackTime)
         {
             timeTaken += Time.deltaTime;
-            i = timeTaken / fadeToBlackTime;
+            percent = timeTaken / fadeToBlackTime;
 
             foreach (MeshRenderer mr in FadeToBlack)
             {
-                mr.material.color = new Color(0.0f, 0.0f, 0.0f, 1.0f - Easing.linear(i));
+                mr.material.color = new Color(0.0f, 0.0f, 0.0f, 1.0f - Easing.linear(percent));
             }
 
             yield return null;

@@ -59,19 +59,19 @@ public class SaveIconController : MonoBehaviour
         foreach (GameObject go in GOs) { go.SetActive(true); }
 
         float timeTaken = 0;
-        float per = 0;
+        float percent = 0;
 
-        // With fadeTime 0 the loop never runs and no colour is written. On the last frame per can
-        // go above 1 because timeTaken overshoots.
+        // With fadeTime 0 the loop never runs and no colour is written. On the last frame percent
+        // can go above 1 because timeTaken overshoots.
         while (timeTaken < fadeTime)
         {
             timeTaken += Time.deltaTime;
-            per = timeTaken / fadeTime;
+            percent = timeTaken / fadeTime;
             foreach (MeshRenderer mr in FadeItems)
             {
                 // Each channel eases on its own curve, so mid-fade colours are tinted rather than
                 // grey.
-                mr.material.color = new Color(Easing.easeOutQuin(per), Easing.easeOutCubic(per), Easing.linear(per));
+                mr.material.color = new Color(Easing.easeOutQuin(percent), Easing.easeOutCubic(percent), Easing.linear(percent));
             }
             yield return null;
         }
@@ -83,15 +83,15 @@ public class SaveIconController : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
         float timeTaken = 0;
-        float per = 0;
+        float percent = 0;
 
         while (timeTaken < fadeTime)
         {
             timeTaken += Time.deltaTime;
-            per = timeTaken / fadeTime;
+            percent = timeTaken / fadeTime;
             foreach (MeshRenderer mr in FadeItems)
             {
-                mr.material.color = new Color(1 - Easing.easeInQuin(per), 1 - Easing.easeInCubic(per), 1 - Easing.linear(per));
+                mr.material.color = new Color(1 - Easing.easeInQuin(percent), 1 - Easing.easeInCubic(percent), 1 - Easing.linear(percent));
             }
             yield return null;
         }
