@@ -65,12 +65,12 @@ public class FlagScreenController : MonoBehaviour
 
         x /= 2; y /= 2;
 
-        int target = (y * 5 + x);
+        int flagIndex = (y * 5 + x);
 
-        if (target < 0 || target >= Flags.Length) return 0;
+        if (flagIndex < 0 || flagIndex >= Flags.Length) return 0;
 
         // Result is the flag index plus 512, and 0 means no flag; cell (7,3) gives 512+6=518.
-        return target + 512;
+        return flagIndex + 512;
     }
 
 

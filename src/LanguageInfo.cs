@@ -28,9 +28,9 @@ public class LanguageInfo
         return false;
     }
 
-    void ProcessLanguage(JSONObject translations)
+    void ProcessLanguage(JSONObject language)
     {
-        foreach (JSONObject item in translations["translations"])
+        foreach (JSONObject item in language["translations"])
         {
             // Add throws on a repeated loc key within one language.
             LangStrings.Add(item["loc"].Value, item["textString"].Value);

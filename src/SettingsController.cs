@@ -525,7 +525,7 @@ public class SettingsController : MonoBehaviour
     {
         Vector3 pos = Vector3.zero;
 
-        GameObject ob;
+        GameObject piece;
 
         // Map rows run downward from y = 7 and columns run rightward from x = -7, so on a 15 by 15
         // map (0,0) sits at (-7, 7). The z of -0.2 places the pieces in front of the background.
@@ -544,102 +544,102 @@ public class SettingsController : MonoBehaviour
 
                 if (item == 2)
                 {
-                    ob = Instantiate(BackIcon, Root.transform);
+                    piece = Instantiate(BackIcon, Root.transform);
                 }
                 else if (item == 111)
                 {
-                    ob = Instantiate(ShakeUI, Root.transform);
-                    ShakeUIControllers[0] = ob.GetComponent<ShakeUIController>();
+                    piece = Instantiate(ShakeUI, Root.transform);
+                    ShakeUIControllers[0] = piece.GetComponent<ShakeUIController>();
                     ShakeUIControllers[0].SetupShakeItem(false);
                 }
                 else if (item == 112)
                 {
-                    ob = Instantiate(ShakeUI, Root.transform);
-                    ShakeUIControllers[1] = ob.GetComponent<ShakeUIController>();
+                    piece = Instantiate(ShakeUI, Root.transform);
+                    ShakeUIControllers[1] = piece.GetComponent<ShakeUIController>();
                     ShakeUIControllers[1].SetupShakeItem(true);
                 }
                 else if (item == 113)
                 {
-                    ob = Instantiate(NextScreen, Root.transform);
+                    piece = Instantiate(NextScreen, Root.transform);
                 }
                 else if (item == 6)
                 {
-                    ob = Instantiate(GlitchUI, Root.transform);
-                    GlitchUIControllers[0] = ob.GetComponent<GlitchUIController>();
+                    piece = Instantiate(GlitchUI, Root.transform);
+                    GlitchUIControllers[0] = piece.GetComponent<GlitchUIController>();
                     GlitchUIControllers[0].SetupGlitchItem(false);
                 }
                 else if (item == 8)
                 {
-                    ob = Instantiate(GlitchUI, Root.transform);
-                    GlitchUIControllers[1] = ob.GetComponent<GlitchUIController>();
+                    piece = Instantiate(GlitchUI, Root.transform);
+                    GlitchUIControllers[1] = piece.GetComponent<GlitchUIController>();
                     GlitchUIControllers[1].SetupGlitchItem(true);
                 }
                 else if (item == 7)
                 {
-                    ob = Instantiate(ScaleCentre, Root.transform);
+                    piece = Instantiate(ScaleCentre, Root.transform);
                 }
                 else if (item == 10)
                 {
-                    ob = Instantiate(EmptyFlag, Root.transform);
-                    FlagSprite = ob.GetComponent<SpriteRenderer>();
+                    piece = Instantiate(EmptyFlag, Root.transform);
+                    FlagSprite = piece.GetComponent<SpriteRenderer>();
                 }
                 else if (item == 15)
                 {
-                    ob = Instantiate(Quality1, Root.transform);
-                    QualityItems.Add(ob);
+                    piece = Instantiate(Quality1, Root.transform);
+                    QualityItems.Add(piece);
                 }
                 else if (item == 16)
                 {
-                    ob = Instantiate(Quality2, Root.transform);
-                    QualityItems.Add(ob);
+                    piece = Instantiate(Quality2, Root.transform);
+                    QualityItems.Add(piece);
                 }
                 else if (item == 17)
                 {
-                    ob = Instantiate(Quality3, Root.transform);
-                    QualityItems.Add(ob);
+                    piece = Instantiate(Quality3, Root.transform);
+                    QualityItems.Add(piece);
 
                 }
                 else if (item == 18)
                 {
-                    ob = Instantiate(Quality4, Root.transform);
-                    QualityItems.Add(ob);
+                    piece = Instantiate(Quality4, Root.transform);
+                    QualityItems.Add(piece);
 
                 }
                 else if (item == 22)
                 {
-                    ob = Instantiate(MusicOff, Root.transform);
+                    piece = Instantiate(MusicOff, Root.transform);
                 }
                 else if (item == 24)
                 {
-                    ob = Instantiate(MusicMax, Root.transform);
+                    piece = Instantiate(MusicMax, Root.transform);
                 }
                 else if (item == 32)
                 {
-                    ob = Instantiate(SoundOff, Root.transform);
+                    piece = Instantiate(SoundOff, Root.transform);
                 }
                 else if (item == 34)
                 {
-                    ob = Instantiate(SoundMax, Root.transform);
+                    piece = Instantiate(SoundMax, Root.transform);
                 }
                 else if (item > 40 && item < 50)
                 {
-                    ob = Instantiate(VolumeBarPiece, Root.transform);
-                    ob.transform.localScale = new Vector3(0.7f, volumeSizeStep * musicStepNum, 1.0f);
+                    piece = Instantiate(VolumeBarPiece, Root.transform);
+                    piece.transform.localScale = new Vector3(0.7f, volumeSizeStep * musicStepNum, 1.0f);
                     musicStepNum++;
-                    MusicItems.Add(ob);
+                    MusicItems.Add(piece);
                 }
                 else if (item > 50 && item < 60)
                 {
-                    ob = Instantiate(VolumeBarPiece, Root.transform);
-                    ob.transform.localScale = new Vector3(0.7f, volumeSizeStep * soundStepNum, 1.0f);
+                    piece = Instantiate(VolumeBarPiece, Root.transform);
+                    piece.transform.localScale = new Vector3(0.7f, volumeSizeStep * soundStepNum, 1.0f);
                     soundStepNum++;
-                    SoundItems.Add(ob);
+                    SoundItems.Add(piece);
                 }
                 else if (item > 60 && item <= 70)
                 {
                     // Every tile from 61 to 90 places a scale piece. The two end codes of each
                     // group, such as 61 and 70, also create a trail slider at the same spot.
-                    ob = Instantiate(ScalePiece, Root.transform);
+                    piece = Instantiate(ScalePiece, Root.transform);
 
                     if (item == 61)
                     {
@@ -656,7 +656,7 @@ public class SettingsController : MonoBehaviour
                 }
                 else if (item > 70 && item <= 80)
                 {
-                    ob = Instantiate(ScalePiece, Root.transform);
+                    piece = Instantiate(ScalePiece, Root.transform);
 
                     if (item == 71)
                     {
@@ -673,7 +673,7 @@ public class SettingsController : MonoBehaviour
                 }
                 else if (item > 80 && item <= 90)
                 {
-                    ob = Instantiate(ScalePiece, Root.transform);
+                    piece = Instantiate(ScalePiece, Root.transform);
 
                     if (item == 81)
                     {
@@ -691,12 +691,12 @@ public class SettingsController : MonoBehaviour
                 else
                 {
                     // Unrecognised codes, including 0, leave the cell empty.
-                    ob = null;
+                    piece = null;
                 }
 
-                if (ob != null)
+                if (piece != null)
                 {
-                    ob.transform.localPosition = pos;
+                    piece.transform.localPosition = pos;
                 }
             }
         }

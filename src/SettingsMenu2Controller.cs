@@ -124,12 +124,12 @@ public class SettingsMenu2Controller : MonoBehaviour
         {
             if((2 - i) == level)
             {
-                int cur = 0;
+                int colourIndex = 0;
                 foreach (MeshRenderer mr in AberationItems[i].GetComponentsInChildren<MeshRenderer>())
                 {
                     if (mr.transform.tag == "FadeIn")
                     {
-                        mr.material = ColourMaterials[cur++];
+                        mr.material = ColourMaterials[colourIndex++];
                     }
                 }
             }
