@@ -75,12 +75,12 @@ public class AudioController : MonoBehaviour {
     }
 
     public void PauseAllAudio(bool pause) {
-        AudioSource[] audioS = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
+        AudioSource[] audioSources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
         if(pause) {
-            foreach(AudioSource audio in audioS)
+            foreach(AudioSource audio in audioSources)
                 audio.Pause();
         } else {
-            foreach(AudioSource audio in audioS)
+            foreach(AudioSource audio in audioSources)
                 audio.UnPause();
         }
     }
@@ -388,7 +388,7 @@ public class AudioController : MonoBehaviour {
         while(timeSampleDiff < 0) {
             timeSampleDiff += mainMusicSource.clip.samples;
         }
-        return (float) timeSampleDiff / (float) mainMusicSource.clip.frequency;
+        return (float) timeSampleDiff / mainMusicSource.clip.frequency;
     }
 
     public int GetCurrentSample() {

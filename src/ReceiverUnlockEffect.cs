@@ -28,11 +28,11 @@ public sealed class ReceiverUnlockRenderer : PostProcessEffectRenderer<ReceiverU
         sheet.properties.SetFloat("_Blend", settings.blend);
         sheet.properties.SetVector("_Centre", GlobalVariables.UnlockShaderLocation);
         // The radius global is passed as the time value, so the pulse size follows
-        // UnityShaderRadius directly.
+        // UnlockShaderRadius directly.
         sheet.properties.SetFloat("_TimeSinceStart", GlobalVariables.UnlockShaderRadius);
         sheet.properties.SetFloat("_Thickness", settings.thickness);
         // Aspect ratio keeps the pulse circular on non-square screens.
-        sheet.properties.SetFloat("_ScreenAspect", (float)UnityEngine.Screen.width / (float)UnityEngine.Screen.height);
+        sheet.properties.SetFloat("_ScreenAspect", (float)UnityEngine.Screen.width / UnityEngine.Screen.height);
 
         context.command.BlitFullscreenTriangle(context.source, context.destination, sheet, 0);
     }
