@@ -509,11 +509,11 @@ public class HintIconController : MonoBehaviour
     {
         if (disable)
         {
-            Root.transform.position = Root.transform.position = Root.transform.position + Vector3.forward * 10;
+            Root.transform.position = Root.transform.position + Vector3.forward * 10;
         }
         else
         {
-            Root.transform.position = Root.transform.position = Root.transform.position + Vector3.forward * -10;
+            Root.transform.position = Root.transform.position + Vector3.forward * -10;
         }
     }
 

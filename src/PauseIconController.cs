@@ -244,11 +244,11 @@ public class PauseIconController : MonoBehaviour
         {
             // Moves the root ten units along world forward; the opposite branch moves it back the
             // same distance, so calls must be paired.
-            Root.transform.position = (Root.transform.position += Vector3.forward * 10.0f);
+            Root.transform.position += Vector3.forward * 10.0f;
         }
         else
         {
-            Root.transform.position = (Root.transform.position += Vector3.forward * -10.0f);
+            Root.transform.position += Vector3.forward * -10.0f;
         }
     }
 

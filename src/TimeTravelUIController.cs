@@ -298,12 +298,12 @@ public class TimeTravelUIController : MonoBehaviour {
         {
             // Moving the root 10 units forward hides it and -10 brings it back; calls must pair,
             // since two disables in a row push it 20 units.
-            Root.transform.position = Root.transform.position += Vector3.forward * 10;
+            Root.transform.position += Vector3.forward * 10;
 
         }
         else
         {
-            Root.transform.position = Root.transform.position += Vector3.forward * -10;
+            Root.transform.position += Vector3.forward * -10;
         }
     }
 
