@@ -81,7 +81,7 @@ public class UnityAnalytics
 
         // Each coordinate is padded to two digits: x 3, y 12 gives "03|12". Values above 99 keep
         // all their digits. SendScreenQuit builds the same id, so starts and quits line up.
-        string id = "" + x.ToString().PadLeft(2, '0') + "" + "|" + y.ToString().PadLeft(2, '0') + "";
+        string id = x.ToString().PadLeft(2, '0') + "|" + y.ToString().PadLeft(2, '0');
      
         Debug.Log("Screen " + id + " activated in "+numberOfBars+" bars...");
 
@@ -154,7 +154,7 @@ public class UnityAnalytics
 
     public static void SendScreenQuit(int x, int y)
     {
-        string id = "" + x.ToString().PadLeft(2, '0') + "" + "|" + y.ToString().PadLeft(2, '0') + "";
+        string id = x.ToString().PadLeft(2, '0') + "|" + y.ToString().PadLeft(2, '0');
 
         Debug.Log("Player quit on screen "+ id);
         if (GlobalVariables.InBetaMode)
