@@ -3,7 +3,7 @@ using UnityEngine;
 using static MainScene;
 
 /// <summary>
-/// The prefabs of scene 0: the LevelBuilder's piece for each tile code (gaps.md §3.1) and the
+/// The prefabs of scene 0: the LevelBuilder's piece for each tile code and the
 /// GameController's pulse, hint shot, save icon and menu tiles. Each carries the script its user
 /// takes and the children, renderers, sounds and inner prefabs that script reaches, blank where
 /// art would be.
